@@ -1,14 +1,20 @@
-// Points the scripts' web backend paths (phpLogin.phpPath, phpChatPath) at this machine.
+// Starts the web backend stand-in (GameServer) unless --server, and points the scripts' backend paths (phpLogin.phpPath, phpChatPath) at it.
 using UnityEngine;
 
 namespace HeadlessPlayer
 {
 	static class Backend
 	{
-		/// <summary>Returns the backend address the scripts use: --server, else a closed loopback port.</summary>
+		/// <summary>Returns the backend address the scripts use: --server, else the GameServer stand-in started here.</summary>
 		public static string Start(Session session)
 		{
-			string url = session.Options.Server ?? "http://127.0.0.1:9/";
+			string url = session.Options.Server;
+			if (url == null)
+			{
+				var server = GameServer.Server.Start(session.Options.Data);
+				session.OnStop(server.Stop);
+				url = server.Url;
+			}
 			if (!url.EndsWith("/")) url += "/";
 			point(url);
 			// phpLogin.Awake may choose a sponsor's own host: this machine's setting wins.
