@@ -427,7 +427,6 @@ public class phpLogin : MonoBehaviour {
 	                break;
 	            case "createdIPAccount":
 	                guiMode = "login";
-	                isGuest = false;
 	                www.Dispose();
 	                StartCoroutine(Login()); 
 	                yield break;	// call ourselves to login... use formLogin as IP...
