@@ -33,6 +33,7 @@ namespace Tests
 		/// <summary>Steps to the given frame (or a quit).</summary>
 		public Play Until(int frame)
 		{
+			Console.SetOut(output);
 			try { while (!Session.Quit && Runtime.Frame < frame) Session.Step(); }
 			finally { Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true }); }
 			return this;
