@@ -31,9 +31,12 @@ namespace Tests
 			Assert.Contains("[box] Register", pass());
 			Assert.Equal("", phpLogin.formLogin);
 			play.Until(161);
-			play.Stop();
 			Assert.IsType<IdnetGui.ClosedState>(box());
 			Assert.DoesNotContain("[box]", pass());
+			play.Until(300);
+			play.Stop();
+			Assert.True(phpLogin.logged);
+			Assert.False(phpLogin.isGuest);
 			Assert.True(Idnet.User.LoggedIn());
 			Assert.Equal("racer@example.com", phpLogin.formLogin);
 			Assert.Equal("Racer", phpLogin.formNickname);
