@@ -152,6 +152,25 @@ public class MainMenuControler : MonoBehaviour
 			return;
 
 		}
+		fromPanel = cPanel;
+		toPanel = panel;
+		toPanel.gameObject.SetActive(true);
+		MenuPanelBase panelBase = toPanel.GetComponent<MenuPanelBase>();
+		if(panelBase != null)
+			panelBase.Init();
+		StartCoroutine(slidePanels(toPanel.rect.width));
+	}
+	IEnumerator slidePanels(float width)
+	{
+		_isAnimating = true;
+		for(float t = 0; t < 1; t += Time.deltaTime * 4)
+		{
+			setMainXValue(t * width);
+			setSettingsXValue((t - 1) * width);
+			yield return null;
+		}
+		setSettingsXValue(0);
+		doneAnim();
 	}
 	void setMainXValue(float val)
 	{

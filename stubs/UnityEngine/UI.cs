@@ -298,7 +298,7 @@ namespace UnityEngine.UI
 		{
 			// Like the EventSystem, an exception in a listener is logged and the run goes on.
 			try { action(); return true; }
-			catch (Exception e) { Debug.LogException(e); return false; }
+			catch (Exception e) { Runtime.Log(e); return false; }
 		}
 
 		/// <summary>Clicks the Button on the active object of that name: invokes onClick when the button
