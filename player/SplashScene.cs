@@ -45,6 +45,7 @@ namespace HeadlessPlayer
 			photon.AddComponent<CountryDetection>();
 			IdnetSplash.Build(photon, session);
 			SplashBackend.Build(photon);
+			SplashMenus.Build(photon);
 		}
 	}
 }
