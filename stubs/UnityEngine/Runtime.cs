@@ -115,7 +115,7 @@ namespace UnityEngine
 
 		public static Type FindType(string name)
 		{
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+			foreach (var asm in System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Runtime).Assembly).Assemblies)
 			{
 				var t = asm.GetType(name) ?? asm.GetType("UnityEngine." + name);
 				if (t != null) return t;
