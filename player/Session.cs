@@ -124,7 +124,7 @@ namespace HeadlessPlayer
 				{
 					int hash = arg.LastIndexOf('#');
 					int n;
-					if (hash > 0 && int.TryParse(arg.Substring(hash + 1), out n)) GUIRecorder.Click(arg.Substring(0, hash), n);
+					if (hash >= 0 && int.TryParse(arg.Substring(hash + 1), out n)) GUIRecorder.Click(arg.Substring(0, hash), n);
 					else GUIRecorder.Click(arg, 1);
 					break;
 				}
