@@ -263,6 +263,8 @@ public class mgCar : MonoBehaviour {
     if (tf.FindChild("Body").FindChild("TurboFX") != null) {
       turboFX = tf.FindChild("Body").FindChild("TurboFX").gameObject;
     }
+    colorRenderers = tf.FindChild("Body").GetComponentsInChildren<MeshRenderer>();
+    colorSkinnedRenderer = GetComponentInChildren<SkinnedMeshRenderer>();
 
 
     if (tf.FindChild("Antennae") != null) {
