@@ -69,6 +69,7 @@ namespace Tests
 
 			Game.reqLevelCars[1] = 0;
 			Game.reqRankCars[1] = 5;
+			Game.curRank = 0;
 			play.Until(5);
 			Assert.True(drawn("Locked Until Rank 5"));
 			Game.curRank = 3;

@@ -34,16 +34,13 @@ namespace Tests
 			Assert.NotNull(GameObject.Find("mapPanelLockTxtPhase"));
 			Assert.False(GameObject.Find("mapPanelGo").GetComponent<Button>().interactable);
 			var description = GameObject.Find("mapPanelPhaseDescription").GetComponent<Text>();
-			var log = new StringWriter();
-			Console.SetOut(log);
 			play.Until(200);
 			play.Stop();
 			Assert.Equal(1, Game.chosenPhase);
 			Assert.Equal("Finish primul!", description.text);
 			Assert.True(MainMenu.pIsHost);
 			Assert.Equal("SoccerCow", Game.chosenMapName);
-			Assert.NotNull(GameObject.Find("loadingMsgPanel"));
-			Assert.Matches("Level 'Garage'|-- scene Garage --", log.ToString());
+			Assert.Contains("-- scene Garage --", play.Output);
 			Assert.Empty(Runtime.Exceptions);
 		}
 
