@@ -1,5 +1,5 @@
 // Stand-in for Unity's rendering, audio, animation, particle, camera, light, mesh and terrain types
-// (Unity is not here): state holders only, nothing is drawn or heard.
+// (Unity is not here): state holders only (animations also keep their play time), nothing is drawn or heard.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -178,39 +178,79 @@ namespace UnityEngine
 		public void AddMixingTransform(Transform mix) { }
 		public void AddMixingTransform(Transform mix, bool recursive) { }
 	}
+	/// <summary>Clips play on in scaled time: one that does not loop (Loop, PingPong, ClampForever) stops at its
+	/// end and the next queued one starts; Play stops the clips of its layer (or all with StopAll).</summary>
 	public class Animation : Behaviour, IEnumerable
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
+		readonly List<AnimationState> queue = new List<AnimationState>();
+		float at;
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		public bool animatePhysics;
-		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
-		public bool isPlaying { get { return states.Any(s => s.enabled); } }
+		public AnimationState this[string name] { get { tick(); return find(name); } }
+		AnimationState find(string name) { return states.FirstOrDefault(s => s.name == name); }
+		void tick()
+		{
+			float dt = Time.time - at;
+			at = Time.time;
+			while (true)
+			{
+				float over = 0f;
+				foreach (var s in states)
+				{
+					if (!s.enabled) continue;
+					s.time += dt * s.speed;
+					var w = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
+					if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever || Math.Abs(s.time) < s.length) continue;
+					s.enabled = false;
+					if (s.speed != 0) over = Math.Max(over, (Math.Abs(s.time) - s.length) / Math.Abs(s.speed));
+				}
+				if (queue.Count == 0 || states.Any(s => s.enabled)) return;
+				start(queue[0], PlayMode.StopSameLayer);
+				queue.RemoveAt(0);
+				dt = over;
+			}
+		}
+		bool start(AnimationState s, PlayMode mode)
+		{
+			if (s == null) return false;
+			foreach (var o in states) if (mode == PlayMode.StopAll || o.layer == s.layer) o.enabled = false;
+			s.enabled = true; s.weight = 1f; s.time = 0;
+			return true;
+		}
+		public bool isPlaying { get { tick(); return states.Any(s => s.enabled); } }
 		public int GetClipCount() { return states.Count; }
-		public void AddClip(AnimationClip c, string name) { var s = this[name]; if (s == null) states.Add(new AnimationState { clip = c, name = name, wrapMode = c != null ? c.wrapMode : WrapMode.Default }); else s.clip = c; }
+		public void AddClip(AnimationClip c, string name) { var s = find(name); if (s == null) states.Add(new AnimationState { clip = c, name = name, wrapMode = c != null ? c.wrapMode : WrapMode.Default }); else s.clip = c; }
 		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
-		public AnimationClip GetClip(string name) { var s = this[name]; return s == null ? null : s.clip; }
+		public AnimationClip GetClip(string name) { var s = find(name); return s == null ? null : s.clip; }
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(string name) { var s = this[name]; if (s == null) return false; foreach (var o in states) o.enabled = false; s.enabled = true; s.weight = 1f; s.time = 0; return true; }
-		public bool Play(string name, PlayMode mode) { return Play(name); }
+		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
+		public bool Play(string name, PlayMode mode) { tick(); return start(find(name), mode); }
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
-		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name); }
+		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
 		public void Blend(string name) { var s = this[name]; if (s != null) s.enabled = true; }
 		public void Blend(string name, float targetWeight) { Blend(name); }
 		public void Blend(string name, float targetWeight, float fadeLength) { Blend(name); }
-		public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
-		public AnimationState PlayQueued(string name, QueueMode mode) { return PlayQueued(name); }
+		public AnimationState PlayQueued(string name) { return PlayQueued(name, QueueMode.CompleteOthers); }
+		public AnimationState PlayQueued(string name, QueueMode mode)
+		{
+			var s = this[name];
+			if (s == null) return null;
+			if (mode == QueueMode.PlayNow || !states.Any(o => o.enabled)) start(s, PlayMode.StopSameLayer); else queue.Add(s);
+			return s;
+		}
 		public AnimationState CrossFadeQueued(string name) { return PlayQueued(name); }
 		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
-		public void Stop() { foreach (var s in states) s.enabled = false; }
+		public void Stop() { tick(); queue.Clear(); foreach (var s in states) s.enabled = false; }
 		public void Stop(string name) { var s = this[name]; if (s != null) s.enabled = false; }
 		public void Rewind() { foreach (var s in states) s.time = 0; }
 		public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0; }
 		public void Sample() { }
 		public void SyncLayer(int layer) { }
-		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
+		public IEnumerator GetEnumerator() { tick(); return states.ToArray().GetEnumerator(); }
 	}
 
 	public enum LightType { Spot, Directional, Point, Area }
