@@ -13,7 +13,9 @@ namespace HeadlessPlayer
 		public static void RegisterAll(Session session)
 		{
 			verbs.Clear();
+			Runtime.RegisterScene("Preload", 0, () => PreloadScene.Build(session));
 			Runtime.RegisterScene("Splash", 1, () => SplashScene.Build(session));
+			Runtime.RegisterScene("Profile", 4, () => ProfileScene.Build(session));
 		}
 
 		/// <summary>A scene's own input-script verb (e.g. seeding rooms); false when none takes it.</summary>
