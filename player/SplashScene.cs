@@ -43,6 +43,7 @@ namespace HeadlessPlayer
 			});
 			photon.Add<ShowStatusWhenConnecting>(s => s.Skin = HeadlessPlayer.Build.Skin("statusSkin"));
 			photon.AddComponent<CountryDetection>();
+			SplashButtons.Build();
 		}
 	}
 }
