@@ -46,6 +46,7 @@ namespace HeadlessPlayer
 			IdnetSplash.Build(photon, session);
 			SplashBackend.Build(photon);
 			SplashMenus.Build(photon);
+			SplashButtons.Build();
 		}
 	}
 }
