@@ -13,6 +13,7 @@ namespace HeadlessPlayer
 		public static void RegisterAll(Session session)
 		{
 			verbs.Clear();
+			Rooms.Register();
 			Runtime.RegisterScene("Splash", 1, () => SplashScene.Build(session));
 		}
 
