@@ -14,6 +14,7 @@ namespace HeadlessPlayer
 		{
 			verbs.Clear();
 			Runtime.RegisterScene("Preload", 0, () => PreloadScene.Build(session));
+			Rooms.Register();
 			Runtime.RegisterScene("Splash", 1, () => SplashScene.Build(session));
 			Runtime.RegisterScene("Garage", 2, () => GarageScene.Build(session));
 			Runtime.RegisterScene("Profile", 4, () => ProfileScene.Build(session));
