@@ -27,14 +27,15 @@ namespace Tests
 				"1 room Packed 8 10 levelName=SoccerCow",
 				"131 type 1 x~", "133 type 1 A,c'e\"fuck",
 				"135 click Find", "137 type 1 al",
-				"139 click Lobby", "141 click JOIN");
-			Runtime.RegisterScene("Garage", 2, () => Build.Camera());
+				"139 click JOIN");
 			play.Until(132);
 			Assert.StartsWith("Noob ", PhotonNetwork.playerName);
 			play.Until(134);
 			var lobby = GUIRecorder.Dump();
 			Assert.Contains("[f1] \"Ace\"", lobby);
-			Assert.Contains("\"Open Room\"   [SoccerCow]   3/8\n[ Count: 30 ]\n[b7] JOIN\n\"Packed\"   [SoccerCow]   8/8\n[FULL]\n20 Players\\n5 Rooms", lobby);
+			Assert.Contains("\"Open Room\"   [SoccerCow]   3/8\n\"Packed\"   [SoccerCow]   8/8\n[FULL]\n20 Players\\n5 Rooms", lobby);
+			// The canvas's room buttons take the joinable rooms (MainMenu.roomTxts).
+			Assert.Equal("\"Open Room\"   [SoccerCow]   3/8  Count: 30", GameObject.Find("Photon").GetComponent<MainMenu>().roomTxts[0].text);
 			Assert.Contains("Status: JoinedLobby", lobby);
 			Assert.DoesNotContain("Racing", lobby);
 			Assert.DoesNotContain("Newer", lobby);
