@@ -173,6 +173,7 @@ namespace UnityEngine
 		public int layer;
 		public WrapMode wrapMode;
 		public AnimationBlendMode blendMode;
+		internal float startedAt;
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float normalizedTime { get { return length > 0 ? time / length : 0f; } set { time = value * length; } }
 		public void AddMixingTransform(Transform mix) { }
@@ -186,13 +187,15 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public bool animatePhysics;
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
-		public bool isPlaying { get { return states.Any(s => s.enabled); } }
+		public bool isPlaying { get { return states.Any(playing); } }
+		// A clip that neither loops nor clamps stops at its end.
+		static bool playing(AnimationState s) { return s.enabled && (s.wrapMode > WrapMode.Once || Time.time - s.startedAt < s.length); }
 		public int GetClipCount() { return states.Count; }
 		public void AddClip(AnimationClip c, string name) { var s = this[name]; if (s == null) states.Add(new AnimationState { clip = c, name = name, wrapMode = c != null ? c.wrapMode : WrapMode.Default }); else s.clip = c; }
 		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
 		public AnimationClip GetClip(string name) { var s = this[name]; return s == null ? null : s.clip; }
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(string name) { var s = this[name]; if (s == null) return false; foreach (var o in states) o.enabled = false; s.enabled = true; s.weight = 1f; s.time = 0; return true; }
+		public bool Play(string name) { var s = this[name]; if (s == null) return false; foreach (var o in states) o.enabled = false; s.enabled = true; s.weight = 1f; s.time = 0; s.startedAt = Time.time; return true; }
 		public bool Play(string name, PlayMode mode) { return Play(name); }
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
@@ -203,7 +206,7 @@ namespace UnityEngine
 		public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
 		public AnimationState PlayQueued(string name, QueueMode mode) { return PlayQueued(name); }
 		public AnimationState CrossFadeQueued(string name) { return PlayQueued(name); }
-		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
+		public bool IsPlaying(string name) { var s = this[name]; return s != null && playing(s); }
 		public void Stop() { foreach (var s in states) s.enabled = false; }
 		public void Stop(string name) { var s = this[name]; if (s != null) s.enabled = false; }
 		public void Rewind() { foreach (var s in states) s.time = 0; }

@@ -435,7 +435,7 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
-			if (isKinematic) return;
+			if (isKinematic || !valid(force, "AddForce")) return;
 			sleeping = false;
 			float m = Math.Max(mass, 1e-7f);
 			switch (mode)
@@ -452,7 +452,7 @@ namespace UnityEngine
 
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
 		{
-			if (isKinematic) return;
+			if (isKinematic || !valid(torque, "AddTorque")) return;
 			sleeping = false;
 			var w = torque;
 			if (mode == ForceMode.Force || mode == ForceMode.Impulse)
@@ -474,6 +474,14 @@ namespace UnityEngine
 		{
 			AddForce(force, mode);
 			AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+		}
+
+		// As in Unity, a NaN or infinite force is refused with an error.
+		static bool valid(Vector3 v, string what)
+		{
+			if (float.IsFinite(v.x) && float.IsFinite(v.y) && float.IsFinite(v.z)) return true;
+			Debug.LogError(what + ": force is not valid (" + v + ")");
+			return false;
 		}
 
 		/// <summary>Pushes away from the explosion, falling off linearly to nothing at the radius (at the centre of mass, no spin).</summary>
