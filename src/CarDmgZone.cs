@@ -15,7 +15,7 @@ class CarDmgZone : MonoBehaviour
     }
     void OnTriggerEnter(Collider col)
     {
-        if (car == null || car != g.player)
+        if (car == null || car != g.player.drivingCar)
         {
             // On any other car the trigger is disabled for good at its first contact.
             GetComponent<Collider>().enabled = false;

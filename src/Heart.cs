@@ -14,7 +14,7 @@ class Heart : MonoBehaviour {
      if (col.gameObject.tag == "projectile") {
         print("ROCKET HIT!");
         // Only projectiles from the local player's gun set off the heart.
-        if(col.gameObject.GetComponent<mgGun>().car.player.isPlayer) 
+        if(col.gameObject.GetComponent<mgProjectile>().car.player.isPlayer) 
            explode();
      }
     }
