@@ -14,6 +14,7 @@ namespace HeadlessPlayer
 		{
 			verbs.Clear();
 			Runtime.RegisterScene("Splash", 1, () => SplashScene.Build(session));
+			Runtime.RegisterScene("SoccerCow", 3, () => MapScene.Build(session));
 		}
 
 		/// <summary>A scene's own input-script verb (e.g. seeding rooms); false when none takes it.</summary>

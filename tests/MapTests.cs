@@ -1,0 +1,96 @@
+using HeadlessPlayer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	public class MapTests
+	{
+		[Fact]
+		public void GoalsToAWinAndBackToSplash() { Isolated.Run(typeof(MapTests), nameof(goalsToAWin)); }
+
+		// J10: the car drives the ball into the goal, two more are put in, the WIN image shows and Splash loads 4 s later.
+		static void goalsToAWin()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" }, "10 key W", "560 release W",
+				"600 move SoccerBall 0 1 0", "610 move SoccerBall 0 1 90", "620 move SoccerBall 0 1 0", "630 move SoccerBall 0 1 90");
+			var score = GameObject.Find("Text_You_Cows").GetComponent<Text>();
+			var fireworks = GameObject.Find("SoccerGoal").transform.Find("Fireworks").gameObject;
+			var game = Object.FindObjectOfType<Game>();
+			Assert.True(Game.isSinglePlayer);
+			play.Until(560);
+			Assert.Equal("You:    1\nCows:  0", score.text);
+			Assert.True(fireworks.activeSelf);
+			Assert.False(game.image_WIN.activeSelf);
+			play.Until(640);
+			Assert.Equal("You:    3\nCows:  0", score.text);
+			Assert.True(game.image_WIN.activeSelf);
+			Assert.Equal("SoccerCow", Application.loadedLevelName);
+			play.Until(640 + 245);
+			play.Stop();
+			Assert.Equal("Splash", Application.loadedLevelName);
+			Assert.Empty(Runtime.Exceptions);
+		}
+
+		[Fact]
+		public void ShotsDamageAndKillACowThatRespawns() { Isolated.Run(typeof(MapTests), nameof(shotsKillACow)); }
+
+		// J11: the left mouse fires at the cow put in front of the car; it dies, gives the kill and revives 4 s later.
+		static void shotsKillACow()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" }, "100 move SoccerCow 0 1 -40", "100 mouse 0 down", "200 mouse 0 up");
+			var cow = Object.FindObjectOfType<SoccerCow>().GetComponent<mgCar>();
+			var game = Object.FindObjectOfType<Game>();
+			play.Until(110);
+			Assert.InRange(cow.health, 1f, 99f);
+			Assert.True(cow.transform.Find("HealthBar/HealthGreen").GetComponent<Renderer>().enabled);
+			play.Until(200);
+			Assert.False(cow.isActive);
+			Assert.Equal(1, game.player.killsWon);
+			Assert.True(game.player.xpEarned >= 250);
+			play.Until(460);
+			play.Stop();
+			Assert.True(cow.isActive);
+			Assert.Equal(100f, cow.health);
+			Assert.True(cow.player.secsSinceKilled < game.spawnProtectionSecs);
+			Assert.Empty(Runtime.Exceptions);
+		}
+
+		[Fact]
+		public void AShotHeartGivesTheValentineAndRammingDamagesACow() { Isolated.Run(typeof(MapTests), nameof(heartAndRamming)); }
+
+		// Heart takes the shooter from the projectile's mgProjectile; CarDmgZone compares with the local player's car.
+		static void heartAndRamming()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" }, "20 move Heart 0 5 20", "30 mouse 0 down", "31 mouse 0 up", "60 key W", "60 move SoccerCow 0 1 -30");
+			var heart = GameObject.Find("Heart");
+			var cow = Object.FindObjectOfType<SoccerCow>().GetComponent<mgCar>();
+			var game = Object.FindObjectOfType<Game>();
+			play.Until(60);
+			Assert.True(heart == null);
+			Assert.NotNull(GameObject.Find("Heart(Clone)"));
+			Assert.Equal(50, game.player.xpEarned);
+			Assert.Equal(100f, cow.health);
+			play.Until(220);
+			play.Stop();
+			Assert.InRange(cow.health, 90f, 99.9f);
+			Assert.Empty(Runtime.Exceptions);
+		}
+
+		[Fact]
+		public void TheCatapultThrowsCowsThatExplodeNearTheCows() { Isolated.Run(typeof(MapTests), nameof(catapult)); }
+
+		// A blast on its own cow must not push the world to NaN; the catapult's clip ends, so it throws again.
+		static void catapult()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" }, "100 mouse 1 down", "101 mouse 1 up", "400 mouse 1 down", "401 mouse 1 up");
+			play.Until(400);
+			Assert.NotNull(GameObject.Find("CowBlast(Clone)"));
+			play.Until(460);
+			play.Stop();
+			foreach (var rb in Object.FindObjectsOfType<Rigidbody>()) Assert.True(float.IsFinite(rb.position.sqrMagnitude), rb.name);
+			Assert.Equal(2, Object.FindObjectsOfType<ProjectileCow>().Length);
+		}
+	}
+}
