@@ -18,6 +18,7 @@ namespace HeadlessPlayer
 			Runtime.RegisterScene("Splash", 1, () => SplashScene.Build(session));
 			Runtime.RegisterScene("Garage", 2, () => GarageScene.Build(session));
 			Runtime.RegisterScene("Profile", 4, () => ProfileScene.Build(session));
+			Runtime.RegisterScene("SoccerCow", 3, () => MapScene.Build(session));
 		}
 
 		/// <summary>A scene's own input-script verb (e.g. seeding rooms); false when none takes it.</summary>
