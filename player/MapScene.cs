@@ -56,6 +56,9 @@ namespace HeadlessPlayer
 				w.tag = "Ground";
 			}
 			B.Obj("spawnPos_", Spawn);
+			var finish = B.Obj("FinishBox", new Vector3(-80f, 2f, -60f));
+			box(finish, 10f, 4f, 10f).isTrigger = true;
+			finish.AddComponent<FinishBox>();
 
 			var ball = B.Obj("SoccerBall", new Vector3(0f, 1f, 0f), null, typeof(SphereCollider));
 			ball.GetComponent<SphereCollider>().radius = 1f;
