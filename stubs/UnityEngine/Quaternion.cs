@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public struct Quaternion
     {
-        public const float kEpsilon = 1E-06f;
-
         public float x;
         public float y;
         public float z;
@@ -15,35 +13,7 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
 
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
@@ -67,19 +37,7 @@ namespace UnityEngine
             return r;
         }
 
-        // Equal when they describe (nearly) the same rotation with the same sign, like Unity.
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 1f - kEpsilon; }
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
-
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-        // Angle in degrees between two rotations.
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Dot(a, b);
-            if (dot > 1f - kEpsilon) return 0f;
-            return (float)Math.Acos(Math.Min(Math.Abs(dot), 1f)) * 2f * Mathf.Rad2Deg;
-        }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -89,21 +47,6 @@ namespace UnityEngine
             double half = angle * Mathf.Deg2Rad * 0.5;
             float s = (float)Math.Sin(half);
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
-        }
-
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            float rad = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f));
-            if (Mathf.Approximately(rad, 0f))
-            {
-                angle = 0f;
-                axis = Vector3.right;
-                return;
-            }
-            float div = 1f / (float)Math.Sqrt(1f - q.w * q.w);
-            axis = new Vector3(q.x * div, q.y * div, q.z * div);
-            angle = rad * Mathf.Rad2Deg;
         }
 
         // Rotation by z degrees around z, then x around x, then y around y.
@@ -227,11 +170,6 @@ namespace UnityEngine
             return FromMatrix(FromToMatrix(from, to));
         }
 
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            this = FromToRotation(fromDirection, toDirection);
-        }
-
         // Moller-Hughes "efficiently building a matrix to rotate one vector to another" (unit vectors).
         static float[,] FromToMatrix(Vector3 from, Vector3 to)
         {
@@ -299,9 +237,6 @@ namespace UnityEngine
             return FromMatrix(m);
         }
 
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-        public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
         // Takes the short way round; falls back to normalized lerp for close rotations.
@@ -338,13 +273,6 @@ namespace UnityEngine
             return Normalize(r);
         }
 
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
         public static Quaternion Inverse(Quaternion rotation)
         {
             return new Quaternion(-rotation.x, -rotation.y, -rotation.z, rotation.w);
@@ -356,10 +284,6 @@ namespace UnityEngine
             if (mag < Mathf.Epsilon) return identity;
             return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
         }
-
-        public void Normalize() { this = Normalize(this); }
-
-        public Quaternion normalized { get { return Normalize(this); } }
 
         public override bool Equals(object other)
         {
