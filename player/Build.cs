@@ -28,6 +28,24 @@ namespace HeadlessPlayer
 			return c;
 		}
 
+		/// <summary>A uGUI object: a RectTransform with the given components.</summary>
+		public static GameObject UI(string name, Transform parent, params Type[] components)
+		{
+			var all = new Type[components.Length + 1];
+			all[0] = typeof(RectTransform);
+			components.CopyTo(all, 1);
+			return Obj(name, parent, all);
+		}
+
+		public static UnityEngine.UI.Button UIButton(string name, Transform parent) { return UI(name, parent, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>(); }
+
+		public static UnityEngine.UI.Text UIText(string name, Transform parent, string text = "")
+		{
+			var t = UI(name, parent, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
+			t.text = text;
+			return t;
+		}
+
 		/// <summary>A blank placeholder texture.</summary>
 		public static Texture2D Tex(string name = "placeholder") { return new Texture2D(2, 2) { name = name }; }
 

@@ -44,29 +44,29 @@ namespace HeadlessPlayer
 				panels[i - 1] = p.Add<UpgradePanel>(u =>
 				{
 					u.ID = i;
-					u.nameText = text("upgradeName" + i, p.transform, "Upgrade " + i);
-					u.priceText = text("upgradePrice" + i, p.transform, "");
-					u.plusButton = button("upgradePlus" + i, p.transform);
+					u.nameText = UIText("upgradeName" + i, p.transform, "Upgrade " + i);
+					u.priceText = UIText("upgradePrice" + i, p.transform, "");
+					u.plusButton = UIButton("upgradePlus" + i, p.transform);
 					u.upgradeLevels = pips;
 				});
 			}
 			var colors = new Button[6];
 			for (int i = 0; i < colors.Length; i++)
 			{
-				colors[i] = button("color" + (i + 1), canvas);
+				colors[i] = UIButton("color" + (i + 1), canvas);
 				colors[i].gameObject.Add<uiColorBtn>(c => c.colorID = i + 1);
 			}
 			canvas.gameObject.Add<GarageUIMain>(g =>
 			{
 				g.upgradePanels = panels;
 				g.colorButtons = colors;
-				g.prevButton = button("prevButton", canvas);
-				g.nextButton = button("nextButton", canvas);
-				g.startButton = button("startButton", canvas);
-				g.buyButton = button("buyButton", canvas);
-				g.exitButton = button("exitButton", canvas);
-				g.moneyText = text("moneyText", canvas, "");
-				g.carPriceText = text("carPriceText", canvas, "");
+				g.prevButton = UIButton("prevButton", canvas);
+				g.nextButton = UIButton("nextButton", canvas);
+				g.startButton = UIButton("startButton", canvas);
+				g.buyButton = UIButton("buyButton", canvas);
+				g.exitButton = UIButton("exitButton", canvas);
+				g.moneyText = UIText("moneyText", canvas, "");
+				g.carPriceText = UIText("carPriceText", canvas, "");
 			});
 		}
 
@@ -96,13 +96,5 @@ namespace HeadlessPlayer
 			for (int i = 0; i < fields.Length; i += 2) c.GetType().GetField((string)fields[i]).SetValue(c, fields[i + 1]);
 		}
 
-		static Button button(string name, Transform parent) { return Obj(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>(); }
-
-		static Text text(string name, Transform parent, string value)
-		{
-			var t = Obj(name, parent, typeof(Text)).GetComponent<Text>();
-			t.text = value;
-			return t;
-		}
 	}
 }

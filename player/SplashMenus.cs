@@ -11,17 +11,17 @@ namespace HeadlessPlayer
 	{
 		public static void Build(GameObject photon)
 		{
-			var c = ui("MenuCanvas", null, typeof(Canvas)).AddComponent<MainMenuControler>();
+			var c = UI("MenuCanvas", null, typeof(Canvas)).AddComponent<MainMenuControler>();
 			c.mainMenu = photon.GetComponent<MainMenu>();
 			c.cPanel = c.mainPanel = panel<MainPanel>(c, "mainPanel", (m, p) =>
 			{
 				m.mainRef = c;
-				m.settingsButton = btn("settingsButton", p);
-				m.loadButton = btn("loadButton", p);
-				m.newGame = btn("newGame", p);
-				m.continueButton = btn("continueButton", p);
-				m.multiPlayerButton = btn("multiPlayerButton", p);
-				m.exitButton = btn("exitButton", p);
+				m.settingsButton = UIButton("settingsButton", p);
+				m.loadButton = UIButton("loadButton", p);
+				m.newGame = UIButton("newGame", p);
+				m.continueButton = UIButton("continueButton", p);
+				m.multiPlayerButton = UIButton("multiPlayerButton", p);
+				m.exitButton = UIButton("exitButton", p);
 			});
 			c.mapPanel = map(c, "mapPanel", true);
 			c.mapPanelMP = map(c, "mapPanelMP", false);
@@ -30,30 +30,30 @@ namespace HeadlessPlayer
 			c.settingsPanel = panel<SettingsPanel>(c, "settingsPanel", (s, p) =>
 			{
 				s.mainRef = c;
-				s.okBtn = btn("okBtn", p);
-				s.musicSlider = ui("musicSlider", p, typeof(Slider)).GetComponent<Slider>();
-				s.sfxSlider = ui("sfxSlider", p, typeof(Slider)).GetComponent<Slider>();
-				s.resolutionText = txt("resolutionText", p);
-				s.qualityText = txt("qualityText", p);
-				s.prevQuality = btn("prevQuality", p);
-				s.nextQuality = btn("nextQuality", p);
-				s.prevResolution = btn("prevResolution", p);
-				s.nextResolution = btn("nextResolution", p);
+				s.okBtn = UIButton("okBtn", p);
+				s.musicSlider = UI("musicSlider", p, typeof(Slider)).GetComponent<Slider>();
+				s.sfxSlider = UI("sfxSlider", p, typeof(Slider)).GetComponent<Slider>();
+				s.resolutionText = UIText("resolutionText", p);
+				s.qualityText = UIText("qualityText", p);
+				s.prevQuality = UIButton("prevQuality", p);
+				s.nextQuality = UIButton("nextQuality", p);
+				s.prevResolution = UIButton("prevResolution", p);
+				s.nextResolution = UIButton("nextResolution", p);
 			});
 			c.loadPanel = panel<LoadPanel>(c, "loadPanel", (l, p) =>
 			{
 				l.mainRef = c;
-				l.backBtn = btn("backBtn", p);
+				l.backBtn = UIButton("backBtn", p);
 				l.saveSlots = new Button[3];
-				for (int i = 0; i < 3; i++) txt("raceField", (l.saveSlots[i] = btn("saveSlot" + (i + 1), p)).transform, "Gol");
+				for (int i = 0; i < 3; i++) UIText("raceField", (l.saveSlots[i] = UIButton("saveSlot" + (i + 1), p)).transform, "Gol");
 			});
 			c.namePanel = panel<NameInputPanel>(c, "namePanel", (n, p) =>
 			{
 				n.mainRef = c;
-				n.nameField = ui("nameField", p, typeof(InputField)).GetComponent<InputField>();
-				n.nickField = ui("nickField", p, typeof(InputField)).GetComponent<InputField>();
-				n.okButton = btn("okButton", p);
-				n.errorText = txt("errorText", p, "Enter a name and a nickname");
+				n.nameField = UI("nameField", p, typeof(InputField)).GetComponent<InputField>();
+				n.nickField = UI("nickField", p, typeof(InputField)).GetComponent<InputField>();
+				n.okButton = UIButton("okButton", p);
+				n.errorText = UIText("errorText", p, "Enter a name and a nickname");
 			});
 			var maps = new[] { c.mapPanel.GetComponent<MapPanel>(), c.mapPanelMP.GetComponent<MapPanel>() };
 			// One map screen per Game.levelNames entry, which Game's Awake fills once the scene is built.
@@ -64,11 +64,11 @@ namespace HeadlessPlayer
 				foreach (var m in maps)
 				{
 					m.mapScreens = new GameObject[Game.levelNames.Count];
-					for (int i = 0; i < m.mapScreens.Length; i++) m.mapScreens[i] = ui(m.name + Game.levelNames[i], m.transform);
+					for (int i = 0; i < m.mapScreens.Length; i++) m.mapScreens[i] = UI(m.name + Game.levelNames[i], m.transform);
 				}
 			};
 			Runtime.SceneLoaded += screens;
-			ui("SplashCanvas", null, typeof(Canvas)).Add<SplashCanvas>(s => s.startBtn = btn("startBtn", s.transform));
+			UI("SplashCanvas", null, typeof(Canvas)).Add<SplashCanvas>(s => s.startBtn = UIButton("startBtn", s.transform));
 		}
 
 		/// <summary>The single-player map panel has phase buttons; the online one has the lobby's room buttons.</summary>
@@ -77,26 +77,26 @@ namespace HeadlessPlayer
 			return panel<MapPanel>(c, name, (m, p) =>
 			{
 				m.mainRef = c;
-				m.newRoomBtn = btn(name + "Go", p);
-				m.exitButton = btn(name + "Back", p);
-				m.arrowL = btn(name + "ArrowL", p);
-				m.arrowR = btn(name + "ArrowR", p);
-				(m.lockTxt = txt(name + "LockTxt", p, "Locked").gameObject).SetActive(false);
-				(m.lockTxtPhase = txt(name + "LockTxtPhase", p, "Phase locked").gameObject).SetActive(false);
-				m.phaseDescriptionTxt = txt(name + "PhaseDescription", p).gameObject;
-				ui("lineBG", p);
+				m.newRoomBtn = UIButton(name + "Go", p);
+				m.exitButton = UIButton(name + "Back", p);
+				m.arrowL = UIButton(name + "ArrowL", p);
+				m.arrowR = UIButton(name + "ArrowR", p);
+				(m.lockTxt = UIText(name + "LockTxt", p, "Locked").gameObject).SetActive(false);
+				(m.lockTxtPhase = UIText(name + "LockTxtPhase", p, "Phase locked").gameObject).SetActive(false);
+				m.phaseDescriptionTxt = UIText(name + "PhaseDescription", p).gameObject;
+				UI("lineBG", p);
 				if (single)
 				{
 					m.phaseBtns = new GameObject[4];
-					for (int i = 0; i < 4; i++) ui("selectedBG", (m.phaseBtns[i] = btn("phaseBtn" + (i + 1), p).gameObject).transform);
+					for (int i = 0; i < 4; i++) UI("selectedBG", (m.phaseBtns[i] = UIButton("phaseBtn" + (i + 1), p).gameObject).transform);
 					return;
 				}
 				m.roomBtns = new GameObject[5];
 				var texts = new Text[5];
 				for (int i = 0; i < 5; i++)
 				{
-					m.roomBtns[i] = ui("roomBtn" + (i + 1), p, typeof(Button), typeof(uiJoinBtn));
-					texts[i] = txt("roomTxt" + (i + 1), m.roomBtns[i].transform);
+					m.roomBtns[i] = UI("roomBtn" + (i + 1), p, typeof(Button), typeof(uiJoinBtn));
+					texts[i] = UIText("roomTxt" + (i + 1), m.roomBtns[i].transform);
 				}
 				c.mainMenu.roomTxts = texts;
 			});
@@ -104,7 +104,7 @@ namespace HeadlessPlayer
 
 		static RectTransform panel<T>(MainMenuControler c, string name, Action<T, Transform> init) where T : Component
 		{
-			var go = ui(name, c.transform);
+			var go = UI(name, c.transform);
 			go.SetActive(false);
 			init(go.AddComponent<T>(), go.transform);
 			var r = (RectTransform)go.transform;
@@ -112,21 +112,5 @@ namespace HeadlessPlayer
 			return r;
 		}
 
-		static GameObject ui(string name, Transform parent, params Type[] components)
-		{
-			var all = new Type[components.Length + 1];
-			all[0] = typeof(RectTransform);
-			components.CopyTo(all, 1);
-			return Obj(name, parent, all);
-		}
-
-		static Button btn(string name, Transform parent) { return ui(name, parent, typeof(Button)).GetComponent<Button>(); }
-
-		static Text txt(string name, Transform parent, string text = "")
-		{
-			var t = ui(name, parent, typeof(Text)).GetComponent<Text>();
-			t.text = text;
-			return t;
-		}
 	}
 }
