@@ -13,6 +13,7 @@ namespace HeadlessPlayer
 			{
 				var server = GameServer.Server.Start(session.Options.Data);
 				session.OnStop(server.Stop);
+				session.Server = server;
 				url = server.Url;
 			}
 			if (!url.EndsWith("/")) url += "/";

@@ -14,6 +14,8 @@ namespace HeadlessPlayer
 
 		public static void Build(Session session)
 		{
+			// Entered online (not the run's first scene): the networked variant.
+			if (!Game.isSinglePlayer && Runtime.Frame > 0) { MapSceneOnline.Build(session); return; }
 			BuildWorld();
 			var car = Car("PlayerCar");
 			car.transform.position = Spawn;

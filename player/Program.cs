@@ -1,5 +1,5 @@
 // The start: `dotnet run --project player -- [--scene NAME] [--frames N] [--script FILE] [--prefs FILE]
-// [--data FILE] [--server URL] [--idnet] [--sponsor NAME]`.
+// [--data FILE] [--server URL] [--idnet] [--sponsor NAME] [--realtime]`.
 using System;
 
 namespace HeadlessPlayer

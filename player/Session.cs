@@ -19,6 +19,7 @@ namespace HeadlessPlayer
 		public string Server;
 		public bool Idnet;
 		public string Sponsor;
+		public bool Realtime;
 
 		public static Options Parse(string[] args)
 		{
@@ -36,6 +37,7 @@ namespace HeadlessPlayer
 					case "--server": o.Server = next(); break;
 					case "--idnet": o.Idnet = true; break;
 					case "--sponsor": o.Sponsor = next(); break;
+					case "--realtime": o.Realtime = true; break;
 					default: throw new ArgumentException("unknown option " + args[i]);
 				}
 			}
@@ -52,7 +54,11 @@ namespace HeadlessPlayer
 		public bool Quit { get; private set; }
 		/// <summary>The web backend address the scripts were pointed at.</summary>
 		public string ServerUrl { get; private set; }
+		/// <summary>The web backend stand-in started here (null with --server).</summary>
+		public GameServer.Server Server { get; internal set; }
 		readonly List<Action> onStop = new List<Action>();
+		System.Diagnostics.Stopwatch clock;
+		float clockFrom;
 
 		public Session(Options options)
 		{
@@ -94,6 +100,13 @@ namespace HeadlessPlayer
 				else Apply(line);
 			}
 			Runtime.Step();
+			if (Options.Realtime)
+			{
+				// Paced to the wall clock from the first paced frame on (scripts that time by it, e.g. HackOff).
+				if (clock == null) { clock = System.Diagnostics.Stopwatch.StartNew(); clockFrom = Time.time; }
+				double ahead = Time.time - clockFrom - clock.Elapsed.TotalSeconds;
+				if (ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+			}
 			foreach (var line in after) Apply(line);
 			if (Runtime.QuitRequested) Quit = true;
 		}

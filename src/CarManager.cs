@@ -33,6 +33,8 @@ public class CarManager : MonoBehaviour
                 }
                 GameObject newCar = Instantiate(carPrefabs[prefabIndex], spawnCar.transform.position, spawnCar.transform.rotation) as GameObject;
                 newCar.GetComponent<mgCar>().netID = cCarNetID;
+                // Set up now: a pickup car runs its updates before anyone enters it.
+                newCar.GetComponent<mgCar>().init();
                 // create spawn pos ribbons
                 Transform newSpawn = new GameObject().transform;
                 newSpawn.position = spawnCar.transform.position;

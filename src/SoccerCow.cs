@@ -37,17 +37,20 @@ public class SoccerCow : MonoBehaviour {
 		// Each later cow is 2 slower: id 2 gives 6, id 3 gives 4, id 5 gives 0.
 		speed -= id*2;
 		
-		// Even ids chase the player, odd ids chase the ball.
-		if(id%2==0){
-			target = GameObject.FindGameObjectWithTag("Player");
-			targetTF = target.transform;
-		}else{
+		// Even ids chase the player (found in FixedUpdate), odd ids chase the ball.
+		if(id%2!=0){
 			target = GameObject.Find("SoccerBall");
 			targetTF = target.transform;
 		}
 	}
 	
 	void FixedUpdate () {
+		// Online the player's car is instantiated only once the room is joined, after the cows start.
+		if(targetTF == null){
+			target = GameObject.FindGameObjectWithTag("Player");
+			if(target == null) return;
+			targetTF = target.transform;
+		}
 		Quaternion lastRotation = tf.transform.rotation;
 		
 		tf.LookAt(targetTF.position);

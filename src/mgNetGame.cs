@@ -14,7 +14,10 @@ public class mgNetGame : Photon.PunBehaviour{
 
 		roomConfig = new RoomOptions() { maxPlayers = this.maxPlayers };
 		PhotonNetwork.autoJoinLobby = false;
+		// The room chosen in the lobby; a player coming from the lobby is connected already.
+		if (!string.IsNullOrEmpty(MainMenu.pRoomName)) roomName = MainMenu.pRoomName;
 		if (!PhotonNetwork.connected) PhotonNetwork.ConnectUsingSettings(Version + "." + Application.loadedLevel);
+		else if (PhotonNetwork.room == null) OnConnectedToMaster();
 		
 	}
 

@@ -9,22 +9,14 @@ namespace Tests
 		[Fact]
 		public void ChatInRoomSendsToAll() { Isolated.Run(typeof(RoomChatTests), nameof(chatInRoomSendsToAll)); }
 
-		// A stand-in map until the networked map lands: mgNetGame joins the seeded room, mgChat sits on a PhotonView.
+		// The online map joins the seeded room (mgNetGame's own connect path); mgChat sits on the Game object's PhotonView.
 		static void chatInRoomSendsToAll()
 		{
-			var play = Play.Start(new Options(), "1 room Room 1000 2 10", "20 type 1 hello", "21 tap Return");
+			var play = Play.Start(new Options { Scene = "Garage" }, "1 room Room 1000 2 10", "20 type 1 hello", "21 tap Return");
 			phpLogin.logged = true;
-			Resources.Register("netPlayer", Build.Prefab(new GameObject("netPlayer")));
-			Runtime.RegisterScene("Map", 3, () =>
-			{
-				Build.Obj("spawnPos_");
-				var net = Build.Obj("Photon", null, typeof(Game), typeof(PhotonView));
-				net.Add<mgChat>(c => { c.customSkin = Build.Skin(); c.bgImg = Build.Tex(); c.muteImg = Build.Tex(); });
-				net.Add<mgNetGame>(n => n.playerPrefab = Resources.Load("netPlayer") as GameObject);
-			});
-			Application.LoadLevel("Map");
+			Application.LoadLevel("SoccerCow");
 			play.Until(2);
-			var chat = GameObject.Find("Photon").GetComponent<mgChat>();
+			var chat = GameObject.Find("Game").GetComponent<mgChat>();
 			Assert.False(chat.enabled);
 			play.Until(19);
 			Assert.True(chat.enabled);

@@ -23,6 +23,8 @@ namespace GameServer
 		readonly List<string> chat = new List<string>(), reports = new List<string>(), news = new List<string>();
 		HttpListener listener;
 		public string Url { get; private set; }
+		/// <summary>The reports stored (seeded and sent to reportPlayer.php), one form body each.</summary>
+		public IReadOnlyList<string> Reports { get { return reports; } }
 
 		/// <summary>Loads the data file (if any) and listens on a free loopback port.</summary>
 		public static Server Start(string dataFile)

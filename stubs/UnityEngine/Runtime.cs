@@ -448,7 +448,7 @@ namespace UnityEngine
 			while (Time.fixedStepDue())
 			{
 				Time.inFixedStep = true;
-				foreach (var mb in ActiveBehaviours(true)) Call(mb, "FixedUpdate");
+				foreach (var mb in ActiveBehaviours(true)) if (mb.started) Call(mb, "FixedUpdate");
 				Physics.step(Time.fixedDeltaTime);
 				Time.inFixedStep = false;
 				runCoroutines(w => w is WaitForFixedUpdate);
