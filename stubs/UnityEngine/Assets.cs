@@ -65,14 +65,22 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] mats = { new Material() };
+		// As in Unity, material/materials hand this renderer its own copies on first use (a clone
+		// shares its original's until then); the shared ones stay as they are.
+		[NonSerialized] bool ownCopies;
+		Material[] own()
+		{
+			if (!ownCopies) { mats = mats.Select(m => m == null ? null : new Material(m)).ToArray(); ownCopies = true; }
+			return mats;
+		}
 		public bool enabled = true;
 		public bool castShadows = true;
 		public bool receiveShadows = true;
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new[] { value }; else mats[0] = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
-		public Material[] sharedMaterials { get { return mats; } set { materials = value; } }
+		public Material material { get { return own().Length > 0 ? mats[0] : null; } set { sharedMaterial = value; } }
+		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new[] { value }; else mats[0] = value; } }
+		public Material[] materials { get { return own(); } set { mats = value ?? new Material[0]; } }
+		public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 	public class MeshRenderer : Renderer { }
