@@ -362,12 +362,12 @@ namespace UnityEngine
 
 		static void finish(Coroutine co) { co.done = true; coroutines.Remove(co); }
 
-		static void runCoroutines(Func<object, bool> ready)
+		static void runCoroutines(Func<Coroutine, bool> ready)
 		{
 			foreach (var co in coroutines.ToArray())
 			{
 				if (co.done || co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) continue;
-				if (ready(co.waitFor)) advance(co);
+				if (ready(co)) advance(co);
 			}
 		}
 
@@ -451,7 +451,7 @@ namespace UnityEngine
 				foreach (var mb in ActiveBehaviours(true)) if (mb.started) Call(mb, "FixedUpdate");
 				Physics.step(Time.fixedDeltaTime);
 				Time.inFixedStep = false;
-				runCoroutines(w => w is WaitForFixedUpdate);
+				runCoroutines(co => co.waitFor is WaitForFixedUpdate);
 			}
 			Input.deliverMouseMessages();
 			foreach (var mb in ActiveBehaviours(true)) if (mb.started) Call(mb, "Update");
@@ -462,14 +462,13 @@ namespace UnityEngine
 				if (inv.repeat >= 0) inv.at += Math.Max(inv.repeat, 0.0001f); else invokes.Remove(inv);
 				if (inv.target.gameObject.activeInHierarchy) Call(inv.target, inv.method);
 			}
-			runCoroutines(readyAfterUpdate);
-			foreach (var co in coroutines.ToArray())
-				if (co.waitFor is WaitForSeconds && Time.time >= co.resumeAt && !co.done && !co.owner.destroyed && co.owner.gameObject.activeInHierarchy) advance(co);
+			runCoroutines(co => readyAfterUpdate(co.waitFor));
+			runCoroutines(co => co.waitFor is WaitForSeconds && Time.time >= co.resumeAt);
 			foreach (var mb in ActiveBehaviours(true)) if (mb.started) Call(mb, "LateUpdate");
 			GUIRecorder.BeginPass(Input.keyDownThisFrame, Input.charThisFrame);
 			try { foreach (var mb in ActiveBehaviours(true)) { GUIRecorder.BeginScript(); Call(mb, "OnGUI"); } }
 			finally { GUIRecorder.EndPass(); }
-			runCoroutines(w => w is WaitForEndOfFrame);
+			runCoroutines(co => co.waitFor is WaitForEndOfFrame);
 			foreach (var d in destroys.ToArray())
 				if (d.at <= Time.time) { destroys.Remove(d); DestroyNow(d.obj); }
 			if (pendingLoad != null) performLoad();
