@@ -26,8 +26,9 @@ public class GameManager : Photon.MonoBehaviour {
 		if (g == null) {
 			g = FindObjectOfType(typeof(Game)) as Game;
 		}
-		// A new map is a new match, so finishing ranks count from 1 again.
+		// A new map is a new match, so finishing ranks count from 1 again and the soccer score from 0:0.
 		Game.rankCount = 0;
+		Game.soccerCowScorePlayer = Game.soccerCowScoreCows = 0;
 	}
 
 	void Start() {

@@ -10,11 +10,14 @@ namespace Tests
 		[Fact]
 		public void GoalsToAWinAndBackToSplash() { Isolated.Run(typeof(MapTests), nameof(goalsToAWin)); }
 
-		// J10: the car drives the ball into the goal, two more are put in, the WIN image shows and Splash loads 4 s later.
+		// J10: the car drives the ball into the goal, two more are put in, the WIN image shows and Splash loads 4 s later;
+		// the next match from the menus starts from 0:0 and is won again.
 		static void goalsToAWin()
 		{
 			var play = Play.Start(new Options { Scene = "SoccerCow" }, "10 key W", "560 release W",
-				"600 move SoccerBall 0 1 0", "610 move SoccerBall 0 1 90", "620 move SoccerBall 0 1 0", "630 move SoccerBall 0 1 90");
+				"600 move SoccerBall 0 1 0", "610 move SoccerBall 0 1 90", "620 move SoccerBall 0 1 0", "630 move SoccerBall 0 1 90",
+				"1035 press newGame", "1075 press mapPanelGo", "1395 mouseup screen_Go", "1700 move SoccerBall 0 1 90",
+				"1710 move SoccerBall 0 1 0", "1720 move SoccerBall 0 1 90", "1730 move SoccerBall 0 1 0", "1740 move SoccerBall 0 1 90");
 			var score = GameObject.Find("Text_You_Cows").GetComponent<Text>();
 			var fireworks = GameObject.Find("SoccerGoal").transform.Find("Fireworks").gameObject;
 			var game = Object.FindObjectOfType<Game>();
@@ -28,8 +31,13 @@ namespace Tests
 			Assert.True(game.image_WIN.activeSelf);
 			Assert.Equal("SoccerCow", Application.loadedLevelName);
 			play.Until(640 + 245);
-			play.Stop();
 			Assert.Equal("Splash", Application.loadedLevelName);
+			play.Until(1705);
+			Assert.Equal("SoccerCow", Application.loadedLevelName);
+			Assert.Equal("You:    1\nCows:  0", GameObject.Find("Text_You_Cows").GetComponent<Text>().text);
+			play.Until(1750);
+			play.Stop();
+			Assert.True(Object.FindObjectOfType<Game>().image_WIN.activeSelf);
 			Assert.Empty(Runtime.Exceptions);
 		}
 
