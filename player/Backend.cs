@@ -18,8 +18,8 @@ namespace HeadlessPlayer
 			}
 			if (!url.EndsWith("/")) url += "/";
 			point(url);
-			// phpLogin.Awake may choose a sponsor's own host: this machine's setting wins.
-			Runtime.SceneLoaded += name => point(url);
+			// phpLogin.Awake may choose a sponsor's own host: this machine's setting wins before any other script sends.
+			Runtime.Awoken += mb => { if (mb is phpLogin) point(url); };
 			return url;
 		}
 

@@ -128,5 +128,20 @@ namespace Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("chatEnabled"));
 			Assert.Empty(Runtime.Exceptions);
 		}
+
+		[Fact]
+		public void ASponsorsOwnHostGivesWayToTheBackendSetting() { Isolated.Run(typeof(BackendJobsTests), nameof(sponsorsHostGivesWay)); }
+
+		// phpLogin.Awake points the paths at the sponsor's host, and mgChat.Awake asks for the lobby chat at once.
+		static void sponsorsHostGivesWay()
+		{
+			string data = Path.GetTempFileName();
+			File.WriteAllLines(data, new[] { "chat|carol: hi all" });
+			var p = Play.Start(new Options { Sponsor = "beldatro", Data = data });
+			p.Until(5);
+			p.Stop();
+			Assert.Equal("carol: hi all", mgChat.messagesTxt);
+			Assert.DoesNotContain("Couldn't connect", p.Output);
+		}
 	}
 }

@@ -53,6 +53,8 @@ namespace UnityEngine
 		public static event Action BeforeUpdate;
 		/// <summary>Called after a scene is built and awake.</summary>
 		public static event Action<string> SceneLoaded;
+		/// <summary>Called after a script's Awake.</summary>
+		public static event Action<MonoBehaviour> Awoken;
 		public static bool QuitRequested;
 		public static int Frame;
 
@@ -71,7 +73,7 @@ namespace UnityEngine
 			foreach (var go in objects.ToArray()) go.destroyed = true;
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); pendingAwake.Clear();
 			scenes.Clear(); Exceptions.Clear(); pendingLoad = null; QuitRequested = false; Frame = 0;
-			BeforeUpdate = null; SceneLoaded = null;
+			BeforeUpdate = null; SceneLoaded = null; Awoken = null;
 			Application.loadedLevel = -1; Application.loadedLevelName = "";
 			Time.reset(); Input.reset(); Resources.reset(); Physics.reset(); GUIRecorder.Reset();
 		}
@@ -230,6 +232,7 @@ namespace UnityEngine
 			if (mb.awoken || mb.destroyed) return;
 			mb.awoken = true;
 			Call(mb, "Awake");
+			Awoken?.Invoke(mb);
 			if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy && !mb.onEnableCalled)
 			{
 				mb.onEnableCalled = true;
