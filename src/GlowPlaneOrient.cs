@@ -16,10 +16,11 @@ public class GlowPlaneOrient : MonoBehaviour {
 	{
 		// Facing opposite the camera's forward keeps the plane turned toward the viewer.
 		transform.rotation = Quaternion.LookRotation (-m_Camera.transform.forward, m_Camera.transform.up);
-		// Needs a child at index 0 with a Renderer.
+		// Needs a child at index 0 with a Renderer. Its alpha grows with the squared distance to
+		// the camera, reaching 1 at 100 units.
 		Renderer glow = transform.GetChild(0).GetComponent<Renderer> ();
 		float dist = (m_Camera.transform.position - transform.position).sqrMagnitude;
-		glow.material.color = new Color (0f, 0f, 0f, dist*0.0f);
+		glow.material.color = new Color (0f, 0f, 0f, dist*0.0001f);
 	
 	}
 }

@@ -46,10 +46,10 @@ public class mgTerrainDeform : MonoBehaviour
 		tc = t.GetComponent<TerrainCollider>();
 		td = tc.terrainData;
 		
-		maxHeight = tc.bounds.extents.z;
+		maxHeight = td.size.y;
 		// Heightmap samples per world unit, applied to raw world positions: resolution 513 over
-		// size 1000 gives 0.513, so x=200 maps to sample 102.
-		ratio = (float)td.heightmapResolution / tc.bounds.size.x;
+		// size 1000 gives 0.512, so x=200 maps to sample 102 and x=1000 to the last one, 512.
+		ratio = (float)(td.heightmapResolution - 1) / tc.bounds.size.x;
 		
 		pushes = new TerrainPush[4];
 	}

@@ -60,7 +60,7 @@ namespace Tests
 			Runtime.Step();
 			var data = terrain.GetComponent<Terrain>().terrainData;
 			var deform = terrain.GetComponent<mgTerrainDeform>();
-			// 33 samples over 100 units (0.33 a unit); the collider is 100 deep, so a force of 5 adds 5 / 50.
+			// 33 samples over 100 units (32 gaps, 0.32 a unit); the terrain is 50 high, so a force of 5 adds 5 / 50.
 			for (int i = 0; i < 3; i++) deform.push(new Vector3(10, 0, 20), 5, 2);
 			Assert.All(data.GetHeights(0, 0, 33, 33).Cast<float>(), h => Assert.Equal(0f, h));
 			deform.push(new Vector3(50, 0, 50), 5, 2);
@@ -94,6 +94,40 @@ namespace Tests
 			near(Vector3.up, mesh.vertices[0]);
 			near(Vector3.down, mesh.vertices[count - 1]);
 			near(new Vector3(2, 2, 2), mesh.bounds.size);
+		}
+
+		[Fact]
+		public void TerrainPushesScaleByTheTerrainHeight() { Isolated.Run(typeof(RemainingScriptsTests), nameof(terrainHeight)); }
+
+		// A terrain 20 high and 100 deep: a force of 5 adds 5 / 20 a push.
+		static void terrainHeight()
+		{
+			Runtime.Reset();
+			var terrain = new GameObject("terrain", typeof(Terrain), typeof(TerrainCollider), typeof(mgTerrainDeform));
+			var data = terrain.GetComponent<Terrain>().terrainData;
+			data.size = new Vector3(100, 20, 100);
+			Runtime.Step();
+			var deform = terrain.GetComponent<mgTerrainDeform>();
+			for (int i = 0; i < 4; i++) deform.push(new Vector3(50, 0, 50), 5, 1);
+			Assert.Equal(1f, data.GetHeights(16, 16, 1, 1)[0, 0], 4);
+		}
+
+		[Fact]
+		public void AGlowPlaneFadesInWithItsDistanceToTheCamera() { Isolated.Run(typeof(RemainingScriptsTests), nameof(glowPlane)); }
+
+		static void glowPlane()
+		{
+			Runtime.Reset();
+			new GameObject("cam", typeof(Camera)).tag = "MainCamera";
+			var near = new GameObject("near", typeof(GlowPlaneOrient));
+			var far = new GameObject("far", typeof(GlowPlaneOrient));
+			foreach (var glow in new[] { near, far }) new GameObject("glow", typeof(MeshRenderer)).transform.SetParent(glow.transform);
+			near.transform.position = new Vector3(0, 0, 20);
+			far.transform.position = new Vector3(0, 0, 60);
+			Runtime.Step();
+			float a = near.transform.GetChild(0).GetComponent<Renderer>().material.color.a;
+			Assert.True(a > 0f && far.transform.GetChild(0).GetComponent<Renderer>().material.color.a > a);
+			Assert.Empty(Runtime.Exceptions);
 		}
 	}
 }
