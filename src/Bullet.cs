@@ -86,7 +86,7 @@ public class Bullet : MonoBehaviour
             // Bots' bullets ignore the Player layer; for anyone else only Ignore Raycast and
             // TrackWall are skipped.
             int mask = ~(ignoreRaycast | lTrackWall | lPlayer);
-            if (!mgProj.car.isRaceBot)
+            if (mgProj.car == null || !mgProj.car.isRaceBot)
             {
                 mask = ~(ignoreRaycast | lTrackWall);
             }
@@ -161,7 +161,7 @@ public class Bullet : MonoBehaviour
                     removeFX();
                     mgProj.impact();
                     // Deal Damage
-                    if (mgProj.player.isRaceBot ||
+                    if ((mgProj.player != null && mgProj.player.isRaceBot) ||
                     (g.player != null && mgProj.player == g.player))
                     { // bullets cause damage only if the player is "in the zone"
                         if (carHit != null)

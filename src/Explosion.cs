@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class Explosion : MonoBehaviour {
 	
@@ -15,8 +16,11 @@ public class Explosion : MonoBehaviour {
 			AudioSource.PlayClipAtPoint(Sounds[Random.Range(0, Sounds.Length)], transform.position );
 		}
 		
+		// Each rigidbody is pushed once, however many of its colliders are in range.
+		HashSet<Rigidbody> pushed = new HashSet<Rigidbody>();
 		foreach(Collider c in Colliders){
-			float d = Vector3.Distance(transform.position, c.transform.position);
+			// At least 1, so a collider at the centre (a distance of 0) gets Force, not an infinite one.
+			float d = Mathf.Max(Vector3.Distance(transform.position, c.transform.position), 1f);
 			if(c.transform.root.tag == "Player"){
 				// Multiplying distance by a million makes Force/d almost zero, so Player objects
 				// barely move.
@@ -29,10 +33,10 @@ public class Explosion : MonoBehaviour {
 					g.addHealth(  -(float)Force * 0.000002f);
 				}
 			}
-			if(c.GetComponent<Rigidbody>()){
+			if(c.GetComponent<Rigidbody>() && pushed.Add(c.GetComponent<Rigidbody>())){
 				c.GetComponent<Rigidbody>().AddExplosionForce(Force/d, Explode, Radius, 0);
 			}
-			if(c.transform.root.GetComponent<Rigidbody>()){
+			if(c.transform.root.GetComponent<Rigidbody>() && pushed.Add(c.transform.root.GetComponent<Rigidbody>())){
 				c.transform.root.GetComponent<Rigidbody>().AddExplosionForce(Force/d, Explode, Radius, 0);
 			}
 			

@@ -17,6 +17,7 @@ public class ProjectileCow : MonoBehaviour {
 	mgCar car;
 	Player playerCow;
 	bool isActive = false;
+	bool exploded = false;
 	Game g;
 
 	private float explodeDelay = 5;
@@ -63,6 +64,9 @@ public class ProjectileCow : MonoBehaviour {
 	}
 
 	void explode(){
+		// Explodes once: the timer, the area check and collisions can each call this.
+		if(exploded) return;
+		exploded = true;
 		isActive = false;
 		Instantiate(explosionObj,transform.position,Quaternion.identity);
 		Invoke("die",dieDelay);

@@ -50,6 +50,8 @@ public class bmStatus : MonoBehaviour {
 			return;
 		}
 		if( LifeTime>0 && Time.time > starttime + LifeTime ){
+			// Stops here: Dead's destroy takes effect only at the end of the frame.
+			enabled = false;
 			Dead();
 		}
 		// Regeneration ticks about once a second, e.g. Hpregen 5 adds 5 Hp per second.

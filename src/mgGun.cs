@@ -145,7 +145,7 @@ public class mgGun : Photon.MonoBehaviour
 			if (g.player.isInCar) 
 			{
 				Screen.lockCursor=_bool;
-				Cursor.visible=false;
+				Cursor.visible=!_bool;
 				
 				mousePos=new Vector2(Screen.width/2,Screen.height/2);
 				prevMouseLoc=mousePos;
