@@ -21,7 +21,8 @@ public class SoccerCow : MonoBehaviour {
 		car.init();
 		playerCow = GetComponent<Player>();
 		
-		// Shared counter; the first cow gets id 2.
+		// Shared counter; the first cow gets id 2. A destroyed cow gives its id back, so the
+		// cows of a map loaded again count from 2 too.
 		cowID++;
 		id = cowID;
 		
@@ -42,6 +43,10 @@ public class SoccerCow : MonoBehaviour {
 			target = GameObject.Find("SoccerBall");
 			targetTF = target.transform;
 		}
+	}
+	
+	void OnDestroy () {
+		cowID--;
 	}
 	
 	void FixedUpdate () {

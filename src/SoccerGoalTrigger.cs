@@ -41,11 +41,11 @@ public class SoccerGoalTrigger : MonoBehaviour {
         Object[] players = FindObjectsOfType(typeof(Player));
         foreach (Player player in players){
 			if (player.drivingCar){
-				// Cars land 0 to 90 units from the reset point on the x and y axes. They are never
+				// Cars land 0 to 90 units from the reset point on the x and z axes. They are never
 				// placed on the negative side.
-				float dx = Random.Range(0f, 90f);//laduje krowe na losowych wspolrzednych x i y
+				float dx = Random.Range(0f, 90f);//laduje krowe na losowych wspolrzednych x i z
 				float dz = Random.Range(0f, 90f);
-				player.drivingCar.tf.position = resetSoccerBallPos.position+new Vector3(dx, dz, 0);
+				player.drivingCar.tf.position = resetSoccerBallPos.position+new Vector3(dx, 0, dz);
 			}
         }
 	}

@@ -1,3 +1,4 @@
+using System.Linq;
 using HeadlessPlayer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -99,6 +100,110 @@ namespace Tests
 			play.Stop();
 			foreach (var rb in Object.FindObjectsOfType<Rigidbody>()) Assert.True(float.IsFinite(rb.position.sqrMagnitude), rb.name);
 			Assert.Equal(2, Object.FindObjectsOfType<ProjectileCow>().Length);
+		}
+	}
+
+	// Weapons, effects and the soccer map: a bullet without an owner, the catapult's cow, the bug's lifetime,
+	// panning, the reset after a goal and the map loaded again.
+	public class WeaponsAndSoccerTests
+	{
+		[Fact]
+		public void ABulletWithoutAnOwningCarStillHits() { Isolated.Run(typeof(WeaponsAndSoccerTests), nameof(ownerlessBullet)); }
+
+		static void ownerlessBullet()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" });
+			play.Until(20);
+			Object.Instantiate(Object.FindObjectOfType<WeaponLauncher>().projectile, new Vector3(0f, 5f, -66f), Quaternion.Euler(90f, 0f, 0f));
+			play.Until(40);
+			play.Stop();
+			Assert.NotNull(GameObject.Find("Ground(Clone)"));
+			Assert.Empty(Runtime.Exceptions);
+		}
+
+		[Fact]
+		public void TheCatapultCowExplodesOnce() { Isolated.Run(typeof(WeaponsAndSoccerTests), nameof(catapultCowExplodesOnce)); }
+
+		// It explodes near the cows before its 5 s timer; the timer must not explode it again.
+		static void catapultCowExplodesOnce()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" }, "100 mouse 1 down", "101 mouse 1 up");
+			play.Until(460);
+			play.Stop();
+			Assert.Single(Object.FindObjectsOfType<Explosion>());
+		}
+
+		[Fact]
+		public void AnExplosionAtABodysOwnPositionPushesIt() { Isolated.Run(typeof(WeaponsAndSoccerTests), nameof(explosionAtTheBall)); }
+
+		static void explosionAtTheBall()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" });
+			play.Until(30);
+			var ball = GameObject.Find("SoccerBall");
+			Object.Instantiate(Object.FindObjectOfType<Catapult>().projectileObj.GetComponent<ProjectileCow>().explosionObj, ball.transform.position, Quaternion.identity);
+			play.Until(32);
+			play.Stop();
+			Assert.True(ball.GetComponent<Rigidbody>().velocity.magnitude > 1f);
+			Assert.DoesNotContain("force is not valid", play.Output);
+		}
+
+		[Fact]
+		public void TheBugDiesOnceWhenItsLifetimeEndsAtALowFrameRate() { Isolated.Run(typeof(WeaponsAndSoccerTests), nameof(bugLifetime)); }
+
+		static void bugLifetime()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" });
+			Object.FindObjectOfType<bmStatus>().LifeTime = 1;
+			Time.fixedDeltaTime = 0.005f;
+			play.Until(120);
+			play.Stop();
+			Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "BugDead(Clone)");
+			Assert.Equal(100, Object.FindObjectOfType<Game>().player.xpEarned);
+		}
+
+		[Fact]
+		public void TheCursorShowsAgainWhenPanningEnds() { Isolated.Run(typeof(WeaponsAndSoccerTests), nameof(panningCursor)); }
+
+		static void panningCursor()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" }, "100 mouse 1 down", "120 mouse 1 up");
+			play.Until(10);
+			Object.FindObjectOfType<Game>().player.isInCar = true;
+			play.Until(110);
+			Assert.False(Cursor.visible);
+			play.Until(125);
+			play.Stop();
+			Assert.True(Cursor.visible);
+		}
+
+		[Fact]
+		public void AfterAGoalTheCarsArePutBackOnTheGround() { Isolated.Run(typeof(WeaponsAndSoccerTests), nameof(resetAfterGoal)); }
+
+		static void resetAfterGoal()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" }, "100 move SoccerBall 0 1 90");
+			play.Until(110);
+			Assert.Equal("You:    1\nCows:  0", GameObject.Find("Text_You_Cows").GetComponent<Text>().text);
+			play.Until(100 + 425);
+			play.Stop();
+			foreach (var player in Object.FindObjectsOfType<Player>()) Assert.InRange(player.drivingCar.tf.position.y, 0f, 3f);
+		}
+
+		[Fact]
+		public void TheCowsOfAMapLoadedAgainRunAsFast() { Isolated.Run(typeof(WeaponsAndSoccerTests), nameof(cowsOnASecondLoad)); }
+
+		// Escape to Splash, then the menus and the Garage back into the map.
+		static void cowsOnASecondLoad()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" }, "100 tap Escape", "250 press newGame", "290 press mapPanelGo", "610 mouseup screen_Go");
+			play.Until(10);
+			var first = Object.FindObjectsOfType<SoccerCow>().Select(c => c.speed).OrderBy(v => v).ToArray();
+			Assert.Equal(new[] { 4f, 6f }, first);
+			play.Until(900);
+			play.Stop();
+			Assert.Equal("SoccerCow", Application.loadedLevelName);
+			Assert.Equal(first, Object.FindObjectsOfType<SoccerCow>().Select(c => c.speed).OrderBy(v => v).ToArray());
 		}
 	}
 }
