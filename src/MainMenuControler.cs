@@ -85,8 +85,8 @@ public class MainMenuControler : MonoBehaviour
 			setCPanel(mapPanelMP);
 		} else {
 			setCPanel(loadingMsgPanel);
-			// For online login, the nickname is also used as the password.
-			phpLogin.formPassword = phpLogin.formNickname;
+			// For online login, the password is the player's own secret that assignLogin saved.
+			phpLogin.formPassword = PlayerPrefs.GetString(PlayerPrefs.GetString("name")+phpLogin.formNickname+"-password");
 			GameObject.Find("Photon").GetComponent<phpLogin>().startLogin();
 			StartCoroutine(openMapPanelAfterLogin());
 		}

@@ -31,6 +31,8 @@ public class MapPanel : MenuPanelBase {
 		while (curMap != prevMapSelected) {
 			shiftMap(1);
 		}
+		// Before the phase below, whose lock must stay on the go button of an unlocked map.
+		checkLock();
         
 		// Whenever any phase buttons exist, at least three are required; a fourth is optional.
 		if(phaseBtns.Length >0){
@@ -53,7 +55,6 @@ public class MapPanel : MenuPanelBase {
 		}
 		
 		mapScreens[curMap-1].SetActive(true);
-		checkLock();
 		
 		if(roomBtns.Length > 0) {
 			foreach(GameObject roomBtn in roomBtns) {

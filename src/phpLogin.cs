@@ -52,8 +52,8 @@ public class phpLogin : MonoBehaviour {
     public static string formNickname = string.Empty;
 	public static string formPassword = string.Empty;
 
-	public static string phpPath = "http://games.example/games/"+Game.title+"/php/";	// get path to server php files
-    public static string phpChatPath = "http://games.example/games/"+Game.title+"/php/";	// get path to server php files
+	public static string phpPath = "https://games.example/games/"+Game.title+"/php/";	// get path to server php files
+    public static string phpChatPath = "https://games.example/games/"+Game.title+"/php/";	// get path to server php files
     		
 	public static string URL_reportPlayer = phpPath+"reportPlayer.php";
 	public static string URL_playerUpdate = phpPath+"playerUpdate.php";
@@ -89,8 +89,8 @@ public class phpLogin : MonoBehaviour {
 		
 		
 		if (Game.sponsor == "beldatro") {
-			phpPath = "http://race.partner.example/games/"+Game.title+"/php/";	// get path to server php files
-    		phpChatPath = "http://race.partner.example/games/"+Game.title+"/php/";	// get path to server php files
+			phpPath = "https://race.partner.example/games/"+Game.title+"/php/";	// get path to server php files
+    		phpChatPath = "https://race.partner.example/games/"+Game.title+"/php/";	// get path to server php files
 		}
 		
 		URL_reportPlayer = phpPath+"reportPlayer.php";
@@ -381,6 +381,7 @@ public class phpLogin : MonoBehaviour {
 						logged = false;
 						loggedWithIP = string.Empty;
 				        lockForms = true;
+				        www.Dispose();
 				        yield break;
 					} else {
 						print("WARNING: www.text=="+www.text);
@@ -397,6 +398,7 @@ public class phpLogin : MonoBehaviour {
 				StartCoroutine(savePlayerCountryCode());
 				
 			}
+			www.Dispose();
 			yield break;
 		
 		} else {
@@ -408,6 +410,7 @@ public class phpLogin : MonoBehaviour {
 					logged = false;
 					loggedWithIP = string.Empty;
 			        lockForms = true;
+			        www.Dispose();
 			        yield break;
 	            case "missingLoginOrPass":
 	                formText = "PROBLEM!" + "\nYou must enter your Login and Password!";
@@ -420,6 +423,7 @@ public class phpLogin : MonoBehaviour {
 	                if (Game.sponsor == "beldatro" || useIdNet == true) {
 	                	print("noAccount, so Create new account:"+formLogin+":"+formNickname);
 						guiMode = "newAccount";
+						www.Dispose();
 						startLogin();
 						yield break;
 						
@@ -542,7 +546,7 @@ public class phpLogin : MonoBehaviour {
 	    }
 		if (www.error != null || string.Equals(www.text, "dberror")) {
 			print (www.error);
-		
+			www.Dispose();
 		} else {
 			string webdata = www.text;
 			print("webdata="+webdata);
@@ -648,6 +652,7 @@ public class phpLogin : MonoBehaviour {
         if (www.error != null || !string.Equals(www.text, "success")) {
         	print("countryCode DB ERROR:"+www.error+":"+www.text);
         }
+        www.Dispose();
         
         yield break;
     
@@ -659,7 +664,11 @@ public class phpLogin : MonoBehaviour {
 			print ("WARNING: sponsor is NOT beldatro!  assignLogin() assumes Beldatro login logix");
 		}
 		formNickname = nick;
-		formPassword = nick;		
+		formPassword = PlayerPrefs.GetString(name+nick+"-password");	// a secret of this player's own, kept like the ID below (the nickname is public)
+		if (formPassword.Length == 0) {
+			formPassword = Guid.NewGuid().ToString("N");
+			PlayerPrefs.SetString(name+nick+"-password", formPassword);
+		}
 		playerIDnum = PlayerPrefs.GetInt(name+nick+"-ID", 0);
 		if (playerIDnum == 0) {
 			playerIDnum = UnityEngine.Random.Range (100000, 999999);

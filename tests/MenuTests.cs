@@ -25,6 +25,7 @@ namespace Tests
 			Assert.NotNull(GameObject.Find("mainPanel"));
 			Assert.StartsWith("AnnBo", phpLogin.formLogin);
 			Assert.Equal("Bo", PlayerPrefs.GetString("nickname"));
+			Assert.Equal(32, PlayerPrefs.GetString("AnnBo-password").Length);
 			play.Until(121);
 			Assert.True(Game.isSinglePlayer);
 			Assert.Null(GameObject.Find("mainPanel"));
@@ -41,6 +42,31 @@ namespace Tests
 			Assert.True(MainMenu.pIsHost);
 			Assert.Equal("SoccerCow", Game.chosenMapName);
 			Assert.Contains("-- scene Garage --", play.Output);
+			Assert.Empty(Runtime.Exceptions);
+		}
+
+		[Fact]
+		public void AReturningPlayerGoesOnlineWithTheSavedSecretAndASavedLockedPhaseKeepsGoOff() { Isolated.Run(typeof(MenuTests), nameof(returningPlayer)); }
+
+		// Saved name Ann, nickname Bo, ID and password, with an account on the backend; the saved phase 3 of map 1 is still locked.
+		static void returningPlayer()
+		{
+			string data = Path.GetTempFileName();
+			File.WriteAllLines(data, new[] { "account|AnnBo123456|k7Qx2p9Zr|0|US|0" });
+			var play = Play.Start(new Options { Frames = 250, Data = data }, "20 press newGame", "60 press mapPanelBack", "100 press multiPlayerButton");
+			PlayerPrefs.SetString("name", "Ann");
+			PlayerPrefs.SetString("nickname", "Bo");
+			PlayerPrefs.SetInt("AnnBo-ID", 123456);
+			PlayerPrefs.SetString("AnnBo-password", "k7Qx2p9Zr");
+			PlayerPrefs.SetInt("AnnBo1234561-prevPhaseSelected", 3);
+			play.Until(50);
+			Assert.Equal(3, Game.chosenPhase);
+			Assert.False(GameObject.Find("mapPanelGo").GetComponent<Button>().interactable);
+			play.Until(250);
+			play.Stop();
+			Assert.True(phpLogin.logged);
+			Assert.Equal("AnnBo123456", Game.login);
+			Assert.NotNull(GameObject.Find("mapPanelMP"));
 			Assert.Empty(Runtime.Exceptions);
 		}
 
