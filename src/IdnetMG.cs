@@ -114,12 +114,13 @@ using UnityEngine;
             {
                 Idnet.I.LoginRegister(loginRegisterException =>
                                       {
-                                        // An error is only logged and nothing reaches phpLogin;
-                                        // declining the window hands over a guest.
+                                        // An error, like declining the window, hands over a
+                                        // guest.
                                         if (loginRegisterException != null)
                                         {
                                             Debug.Log("Login / Register failed.");
                                             Debug.LogException(loginRegisterException);
+                                            _phpLogin.initializeIDnetUser("Guest","Guest");
                                         }
                                         else if (Idnet.User.LoggedIn())
                                         {

@@ -108,6 +108,7 @@ public class mgChat : Photon.MonoBehaviour
 		{
 			print(www.error+" > mgChat.getLobbyChat()");
 			messagesTxt="Cannot Connect";
+			www.Dispose();
 		}
 		else
 		{
@@ -130,6 +131,7 @@ public class mgChat : Photon.MonoBehaviour
 			messagesTxt+="\n\n[MESSAGE BLOCKED]";
 			messagesTxt+="\n\nYou are sending too many messages!";
 			scrollPos = new Vector2(0, 999999);
+			myMessagesTxt=myMessagesTxt.Substring(0, myMessagesTxt.LastIndexOf('~'));	// the blocked message, last added by SendChat, is not sent
 			yield break;
 		}
 		
@@ -151,6 +153,7 @@ public class mgChat : Photon.MonoBehaviour
 		{
 			myMessagesTxt=string.Empty;
 		}
+		www.Dispose();
 		
 		StartCoroutine(getLobbyChat());
 	}

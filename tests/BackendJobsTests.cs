@@ -108,7 +108,7 @@ namespace Tests
 		static void lobbyChat()
 		{
 			var p = play(1300, signIn[0], signIn[1], signIn[2], "210 type 3 hello fuck you", "210 tap Return", "211 dump",
-				"212 type 3 two", "212 tap Return", "214 type 3 three", "214 tap Return", "215 dump", "620 dump",
+				"212 type 3 two", "212 tap Return", "214 type 3 three", "214 tap Return", "215 dump", "620 dump", "640 type 3 four", "640 tap Return", "660 dump",
 				"700 click mute", "701 dump", "710 click Chat", "711 dump");
 			p.Until(300);
 			var form = new WWWForm();
@@ -122,6 +122,7 @@ namespace Tests
 			Assert.Contains("[4] [bob] hello all\\n\\n[3] [alice] hello - you\n", dumpAt(p, 211));
 			Assert.Contains("[3] [alice] two\\n\\n[MESSAGE BLOCKED]", dumpAt(p, 215));
 			Assert.Contains("[3] [alice] two\\n\\n[6] [bob] hi alice\n", dumpAt(p, 620));
+			Assert.Contains("[6] [bob] hi alice\\n\\n[3] [alice] four\n", dumpAt(p, 660));
 			Assert.Contains("[b8] Chat", dumpAt(p, 701));
 			Assert.DoesNotContain("ChatField", dumpAt(p, 701));
 			Assert.Contains("ChatField", dumpAt(p, 711));

@@ -45,6 +45,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnErrorOfTheBoxHandsOverAGuest() { Isolated.Run(typeof(IdnetTests), nameof(anErrorOfTheBoxHandsOverAGuest)); }
+
+		static void anErrorOfTheBoxHandsOverAGuest()
+		{
+			var play = Play.Start(new Options { Idnet = true });
+			play.Until(125);
+			Assert.IsType<IdnetGui.LoginState>(box());
+			Idnet.I.LoginRegisterException = new System.Exception("network down");
+			Idnet.I.CloseLoginRegisterGui();
+			play.Until(500);
+			play.Stop();
+			Assert.True(phpLogin.logged);
+			Assert.Equal("Guest", phpLogin.formLogin);
+			Assert.Empty(Runtime.Exceptions);
+		}
+
+		[Fact]
 		public void WrongPasswordKeepsTheBoxOpenAndGuestClosesIt() { Isolated.Run(typeof(IdnetTests), nameof(wrongPasswordKeepsTheBoxOpenAndGuestClosesIt)); }
 
 		static void wrongPasswordKeepsTheBoxOpenAndGuestClosesIt()
