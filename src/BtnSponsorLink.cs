@@ -87,7 +87,10 @@ class BtnSponsorLink : MonoBehaviour
             GetComponent<Renderer>().material.mainTexture = btnTexture;
         }
 
-        GetComponent<Renderer>().material.color = new Color(br, br, br);
+        if (!btnTextureOV)
+        {
+            GetComponent<Renderer>().material.color = new Color(br, br, br);
+        }
     }
 
     void OnMouseUp()

@@ -213,7 +213,7 @@ public class GarageUIMain : MonoBehaviour
         spendBucks(price);
         panel.level = level;
 
-        if(level > Game.maxUpgradeLevelPerStat){
+        if(level + 1 > Game.maxUpgradeLevelPerStat){
           panel.price = 0;
         }else{
           panel.price = 50 + 50 * (level+1);

@@ -666,9 +666,8 @@ public class MainMenu : MonoBehaviour {
 									}
 									allRoomCount++;
 									Text roomTxt = null;
-									// The check is strict, so the last entry of roomTxts is never
-									// filled. With 5 texts, only rooms 1 to 4 get a UI slot.
-									if(roomTxts.Length>allRoomCount) {
+									// With 5 texts, rooms 1 to 5 get a UI slot.
+									if(roomTxts.Length>=allRoomCount) {
 										roomTxt = roomTxts[allRoomCount-1];
 									}
 									if(roomTxt!=null) {
@@ -984,10 +983,12 @@ public class MainMenu : MonoBehaviour {
 
 		if (www.error != null) {
 			leadersText = www.error+"\n(Sorry)\n Cannot connect at this time.\nPlease try again later.";
+			www.Dispose();
 			yield break;
 		}
 		else if(string.Equals(www.text,"dberror")) {
 			leadersText = www.error+"\n(Sorry)\n Cannot connect at this time.\nPlease try again later.";
+			www.Dispose();
 			yield break;
 		}
 		leadersText = "___Top Players___";
@@ -1014,10 +1015,12 @@ public class MainMenu : MonoBehaviour {
 
 		if (www.error != null) {
 			newsText = www.error+"\n(Sorry)\n Cannot connect at this time.\nPlease try again later.";
+			www.Dispose();
 			yield break;
 		}
 		else if(string.Equals(www.text,"dberror")) {
 			newsText = www.error+"\n(Sorry)\n Cannot connect at this time.\nPlease try again later.";
+			www.Dispose();
 			yield break;
 		}
 		newsText = www.text;

@@ -66,7 +66,7 @@ public class SettingsPanel : MenuPanelBase {
 		if(yRez <= 0)
 			yRez = Screen.height;
 
-		cQualityIndex = PlayerPrefs.GetInt("qualityLevel",0);
+		cQualityIndex = PlayerPrefs.GetInt("qualityLevel",-1);
 
 		// Too-high indices clamp to the last entry. A negative index counts as unset and is
 		// replaced by the highest level, which is saved.

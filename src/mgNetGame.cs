@@ -32,7 +32,7 @@ public class mgNetGame : Photon.PunBehaviour{
 	}
 
 	void OnPhotonJoinRoomFailed() {
-		PhotonNetwork.CreateRoom(roomName);
+		PhotonNetwork.CreateRoom(roomName, roomConfig);
 	}
 
 	void OnPhotonCreateRoomFailed() {
