@@ -23,7 +23,8 @@ class CarDmgZone : MonoBehaviour
         }
         print("CarDmgZone hit:" + col.name);
         mgCar enemy = col.gameObject.transform.root.GetComponent<mgCar>();
-        if (enemy)
+        // An empty pickup car has no player to take damage.
+        if (enemy && enemy.player)
         {
             // Damage applies between different teams, or when either side is "neutral".
             if (car.player.teamName == "neutral" || enemy.player.teamName != car.player.teamName || enemy.player.teamName == "neutral")

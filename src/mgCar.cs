@@ -467,6 +467,7 @@ public class mgCar : MonoBehaviour {
 
     if (carSound != null) {
 
+      carSound.enabled = true;
       carSound.init();
 
       snd = gameObject.AddComponent<AudioSource>();
@@ -507,7 +508,8 @@ public class mgCar : MonoBehaviour {
     print("ejectPlayer");
     player = null;
     carCam = null;
-    Destroy(carSound);
+    // Switched off, not destroyed: insertPlayer switches it on again for the next driver.
+    if (carSound != null) carSound.enabled = false;
   }
 
   // ----------------
@@ -515,7 +517,7 @@ public class mgCar : MonoBehaviour {
     turboActive = false;
     superTurboActive = false;
     carSound.stopTurbo();
-    turboFX.SetActive(false);
+    if (turboFX != null) turboFX.SetActive(false);
   }
 
   // ----------------
@@ -684,7 +686,7 @@ public class mgCar : MonoBehaviour {
     GameObject bestScoreObj = null;
     float bestScore = 999999f;
     // Respawn markers are used only by the player, and only when more than 500 units from spawn;
-    // otherwise the race or spawn branches run.
+    // otherwise, or when no marker qualifies, the race or spawn branches run.
     if (player.isPlayer && GameObject.Find("respawn1") != null && Vector3.Distance(tf.position,spawnPos.position) > 500) {
 
       // Markers must be numbered respawn1, respawn2 and so on without gaps; the search stops at
@@ -728,7 +730,8 @@ public class mgCar : MonoBehaviour {
 
         return;
       }
-    } else if (g.mode == "race") {
+    }
+    if (g.mode == "race") {
       resetToTrack();
     } else if (spawnPos != null) {	// default, don't reference respawn cameras
           tf.position = spawnPos.position + transform.right*Random.Range(-5f,5f);	// a bit of randomness keeps us from getting stuck in obstacles
@@ -809,7 +812,7 @@ public class mgCar : MonoBehaviour {
       colorApplied = assignColor(new Color(0.5f,0.5f,0.9f));
     }
     else if (player.teamName == "red") {
-      colorApplied = assignColor(new Color(0.5f,0.5f,0.9f));
+      colorApplied = assignColor(new Color(0.9f,0.5f,0.5f));
     }
     else {
       colorApplied = assignColor(new Color(1,1,1));
@@ -923,14 +926,12 @@ public class mgCar : MonoBehaviour {
 
     if (player.isPlayer) {
       steer = Input.GetAxis("Horizontal");
-      // Keyboard keys override the axis; with no key held steer becomes 0 even if the axis value
-      // was nonzero, so only keys steer the player's car.
+      // Keyboard keys override the axis; with no key held the axis value (e.g. a gamepad's) is
+      // kept.
       if (Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.RightArrow)) {
         steer = 1f;
       } else if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow)) {
         steer = -1f;
-      } else {
-        steer = 0;
       }
 
       throttle = Input.GetAxis("Vertical");
@@ -938,8 +939,6 @@ public class mgCar : MonoBehaviour {
         throttle = 1;
       } else if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow)) {
         throttle = -1;
-      } else {
-        throttle = 0f;
       }
     }
 
@@ -1120,9 +1119,8 @@ public class mgCar : MonoBehaviour {
     // at 50 Hz); it counts down only while nonzero.
     if (cJumpLock == 0) {
       if (wheelsOnGround >= 2 || isFloating) {
-        // Jump input is read straight from the keyboard here, so any car with a driver, including
-        // bots and remote cars, reacts to the local Space key when grounded.
-        if (Input.GetKey(KeyCode.Space) && jumpEnabled) {
+        // Jump input is read straight from the keyboard, so only the local player's car reacts to it.
+        if (player && player.isPlayer && Input.GetKey(KeyCode.Space) && jumpEnabled) {
           jump();
         }
       }

@@ -100,5 +100,39 @@ namespace Tests
 			foreach (var rb in Object.FindObjectsOfType<Rigidbody>()) Assert.True(float.IsFinite(rb.position.sqrMagnitude), rb.name);
 			Assert.Equal(2, Object.FindObjectsOfType<ProjectileCow>().Length);
 		}
+
+		// Cars (issue 20): team tints and where a dead car revives.
+
+		[Fact]
+		public void ARedTeamCarIsTintedRed() { Isolated.Run(typeof(MapTests), nameof(redTint)); }
+
+		static void redTint()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" });
+			play.Until(10);
+			var body = GameObject.Find("PlayerCar").transform.Find("Body").GetComponent<MeshRenderer>();
+			body.material = new Material { name = "ColorMe1" };
+			Object.FindObjectOfType<Game>().player.assignTeam("red");
+			play.Stop();
+			Assert.Equal(new Color(0.9f, 0.5f, 0.5f), body.material.color);
+		}
+
+		[Fact]
+		public void ACarDeadFarFromSpawnRevivesAtSpawnWhenNoMarkerQualifies() { Isolated.Run(typeof(MapTests), nameof(reviveFarAway)); }
+
+		// The only respawn marker is next to where the car dies, 600 units out: it revives at spawnPos_.
+		static void reviveFarAway()
+		{
+			var play = Play.Start(new Options { Scene = "SoccerCow" }, "610 move PlayerCar 0 0.5 600", "611 tap X");
+			new GameObject("respawn1").transform.position = new Vector3(0f, 0f, 610f);
+			var car = GameObject.Find("PlayerCar").GetComponent<mgCar>();
+			play.Until(800);
+			Assert.False(car.isActive);
+			play.Until(1100);
+			play.Stop();
+			Assert.True(car.isActive);
+			Assert.True(Vector3.Distance(MapScene.Spawn, car.transform.position) < 6f, car.transform.position.ToString());
+			Assert.Empty(Runtime.Exceptions);
+		}
 	}
 }

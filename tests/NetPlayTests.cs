@@ -78,5 +78,51 @@ namespace Tests
 			Assert.Equal(hack.topAvgSpeed.ToString(), report["reportSpeed"]);
 			Assert.Empty(Runtime.Exceptions);
 		}
+
+		// Cars (issue 20) on the map entered online, with its two empty pickup cars.
+		static Play online(out mgCar me)
+		{
+			var play = Play.Start(new Options { Scene = "Garage" }, "2 mouseup screen_Go");
+			phpLogin.logged = true;
+			phpLogin.formLogin = "tester";
+			Game.chosenMapName = "SoccerCow";
+			HackOff hack = null;
+			while (hack == null && Runtime.Frame < 600) { play.Until(Runtime.Frame + 1); hack = Object.FindObjectOfType<HackOff>(); }
+			me = hack.GetComponent<mgCar>();
+			play.Until(Runtime.Frame + 60);
+			return play;
+		}
+
+		[Fact]
+		public void SpaceJumpsOnlyThePlayersCar() { Isolated.Run(typeof(NetPlayTests), nameof(jumpOnlyMine)); }
+
+		static void jumpOnlyMine()
+		{
+			mgCar me;
+			var play = online(out me);
+			var pickup = Object.FindObjectOfType<CarManager>().cars[0];
+			float y = pickup.transform.position.y;
+			play.Session.AddScript((Runtime.Frame + 1) + " key Space", (Runtime.Frame + 10) + " release Space");
+			play.Until(Runtime.Frame + 10);
+			play.Stop();
+			Assert.True(me.rb.velocity.y > 1f);
+			Assert.True(pickup.transform.position.y <= y + 0.01f);
+			Assert.Empty(Runtime.Exceptions);
+		}
+
+		[Fact]
+		public void RammingAnEmptyPickupCarDoesNoHarm() { Isolated.Run(typeof(NetPlayTests), nameof(ramEmptyPickup)); }
+
+		static void ramEmptyPickup()
+		{
+			mgCar me;
+			var play = online(out me);
+			var pickup = Object.FindObjectOfType<CarManager>().cars[0];
+			me.transform.position = pickup.transform.position + new Vector3(0f, 0f, -3.1f);
+			play.Until(Runtime.Frame + 10);
+			play.Stop();
+			Assert.Equal(100f, pickup.health);
+			Assert.Empty(Runtime.Exceptions);
+		}
 	}
 }
