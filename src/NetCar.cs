@@ -625,10 +625,10 @@ public class Point {
 
 public class Paths : MonoBehaviour {
 	private Game g;
-	public ArrayList points;
+	public ArrayList points = new ArrayList();
 	public int pFinishLinePathNum;
 
-	public Paths() {
+	void Awake() {
 		g = FindObjectOfType( typeof(Game) ) as Game;
 		
 		//we must add the all points, not just those that make race finish line!! begform others to walk..
@@ -816,8 +816,7 @@ public class Player : MonoBehaviour {
 
 		if (isPlayer) { //only for the player
 			// The reset countdown lasts 3 seconds. The cooldown is 10 seconds, 1 in the editor,
-			// and 2 when the network is off. The message always counts down from 10, so it is only
-			// accurate for the 10-second case.
+			// and 2 when the network is off; the message counts down from that cooldown.
 			if ( cCommitingSuicide == 0 && g.mode != "countdown") { //prevent suicide in countdown mode
 				bool c = false;
 				if (Input.GetKey(KeyCode.X) || Input.GetKey(KeyCode.R) ) {
@@ -839,7 +838,7 @@ public class Player : MonoBehaviour {
 						g.inform( "..RESETING.." );
 						prevSuicideTime = Time.time;
 					}else {
-						g.inform( "[You cannot Reset for "+Mathf.CeilToInt( 10-delta )+" seconds]");
+						g.inform( "[You cannot Reset for "+Mathf.CeilToInt( cMin-delta )+" seconds]");
 					}
 				}
 				
