@@ -79,8 +79,8 @@ public class Skidmarks : MonoBehaviour {
 
             if (last.lastIndex == -1) { // if this is the beginning (the last index doesn't exist yet, because this is a new one)
                 last.tangent = curr.tangent;
-                last.posl = curr.pos + expandDir * width * 0.5f;
-                last.posr = curr.pos - expandDir * width * 0.5f;
+                last.posl = last.pos + expandDir * width * 0.5f;
+                last.posr = last.pos - expandDir * width * 0.5f;
             }
         }
 

@@ -64,6 +64,7 @@ public class mgWheel : MonoBehaviour
 		else 
 		{
 			val = Vector3.zero;
+			hit.point = tf.position;	// no ground contact: the wheel's own velocity
 		}
 		
 		
