@@ -926,12 +926,14 @@ public class mgCar : MonoBehaviour {
 
     if (player.isPlayer) {
       steer = Input.GetAxis("Horizontal");
-      // Keyboard keys override the axis; with no key held the axis value (e.g. a gamepad's) is
-      // kept.
+      // Keyboard keys override the axis; with no key held steer is the unsmoothed axis, so a
+      // gamepad's analog value still steers and a released key stops at once.
       if (Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.RightArrow)) {
         steer = 1f;
       } else if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow)) {
         steer = -1f;
+      } else {
+        steer = Input.GetAxisRaw("Horizontal");
       }
 
       throttle = Input.GetAxis("Vertical");
@@ -939,6 +941,8 @@ public class mgCar : MonoBehaviour {
         throttle = 1;
       } else if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow)) {
         throttle = -1;
+      } else {
+        throttle = Input.GetAxisRaw("Vertical");
       }
     }
 
