@@ -52,12 +52,8 @@ namespace Tests
 		static void speedReport()
 		{
 			var play = Play.Start(new Options { Scene = "Garage" }, "2 mouseup screen_Go");
-			phpLogin.logged = true;
-			phpLogin.formLogin = "tester";
-			Game.chosenMapName = "SoccerCow";
 			PlayerPrefs.SetInt("tester.1.2", 2);
-			HackOff hack = null;
-			while (hack == null && Runtime.Frame < 600) { play.Until(Runtime.Frame + 1); hack = Object.FindObjectOfType<HackOff>(); }
+			var hack = toOnlineMap(play);
 			Assert.NotNull(hack);
 			play.Session.Options.Realtime = true;
 			int start = Runtime.Frame;
@@ -79,16 +75,22 @@ namespace Tests
 			Assert.Empty(Runtime.Exceptions);
 		}
 
-		// Cars (issue 20) on the map entered online, with its two empty pickup cars.
-		static Play online(out mgCar me)
+		// A signed-in player's Go from the Garage (started by the caller) enters the online map: steps until the networked car's HackOff exists.
+		static HackOff toOnlineMap(Play play)
 		{
-			var play = Play.Start(new Options { Scene = "Garage" }, "2 mouseup screen_Go");
 			phpLogin.logged = true;
 			phpLogin.formLogin = "tester";
 			Game.chosenMapName = "SoccerCow";
 			HackOff hack = null;
 			while (hack == null && Runtime.Frame < 600) { play.Until(Runtime.Frame + 1); hack = Object.FindObjectOfType<HackOff>(); }
-			me = hack.GetComponent<mgCar>();
+			return hack;
+		}
+
+		// Cars (issue 20) on the map entered online, with its two empty pickup cars.
+		static Play online(out mgCar me)
+		{
+			var play = Play.Start(new Options { Scene = "Garage" }, "2 mouseup screen_Go");
+			me = toOnlineMap(play).GetComponent<mgCar>();
 			play.Until(Runtime.Frame + 60);
 			return play;
 		}
