@@ -72,12 +72,12 @@ public class Bullet : MonoBehaviour
         }
         // Ray detection optimization
         Vector3 delta = newPos - oldPos;
-        float deltaSpeed = delta.magnitude;
+        float deltaDist = delta.magnitude;
         // The raycast is skipped until the bullet has moved more than 30% of its distance to the
         // camera, so far bullets test less often. Example: 100 units from the camera it casts once
         // every 30 units travelled.
         rayUpdateDistance = Vector3.Distance(tf.position, g.cam.tf.position) * .3f;
-        if (deltaSpeed > rayUpdateDistance)
+        if (deltaDist > rayUpdateDistance)
         {
             RaycastHit hit;
             int ignoreRaycast = 1 << LayerMask.NameToLayer("Ignore Raycast");
@@ -91,7 +91,7 @@ public class Bullet : MonoBehaviour
                 mask = ~(ignoreRaycast | lTrackWall);
             }
             
-            if (Physics.Raycast(oldPos, delta, out hit, deltaSpeed, mask))
+            if (Physics.Raycast(oldPos, delta, out hit, deltaDist, mask))
             {
                 bool didHit = false;
                 // Orients impact effects so their up axis matches the surface normal.

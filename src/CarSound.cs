@@ -206,8 +206,7 @@ public class CarSound : MonoBehaviour
         {
             pitchFactor = 0f;
         }
-        float lastPitchFactor = pitchFactor;
-        pitchFactor += lastPitchFactor * Mathf.Clamp01(car.engineThrottle * 2f);
+        pitchFactor += pitchFactor * Mathf.Clamp01(car.engineThrottle * 2f);
         SetPitch(1f + curSpeedFactor * 2f);
         prevPitchFactor = pitchFactor;
         // engineSrc
@@ -339,14 +338,9 @@ public class CarSound : MonoBehaviour
         {
             return;
         }
-        int engineIndex = 0;
         foreach (AudioSource _src in engineRegSrc)
         {
-            if (engineIndex >= 0)
-            {
-                _src.pitch = pitch;
-            }
-            engineIndex++;
+            _src.pitch = pitch;
         }
     }
 }

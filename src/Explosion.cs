@@ -9,8 +9,8 @@ public class Explosion : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		Vector3 Explode = transform.position;
-		Collider[] Colliders = Physics.OverlapSphere(Explode, Radius);
+		Vector3 explosionPos = transform.position;
+		Collider[] Colliders = Physics.OverlapSphere(explosionPos, Radius);
 		
 		if (Sounds.Length > 0){
 			AudioSource.PlayClipAtPoint(Sounds[Random.Range(0, Sounds.Length)], transform.position );
@@ -26,18 +26,18 @@ public class Explosion : MonoBehaviour {
 				// barely move.
 				d = d * 1000000;
 			}else if(c.transform.root.tag == "Enemy"){
-				mgCar g = c.transform.root.GetComponent<mgCar>();
-				if(g){
+				mgCar car = c.transform.root.GetComponent<mgCar>();
+				if(car){
 					// With Force 3000 this is 0.006 per collider, so a car with several colliders
 					// in range loses it several times.
-					g.addHealth(  -(float)Force * 0.000002f);
+					car.addHealth(  -(float)Force * 0.000002f);
 				}
 			}
 			if(c.GetComponent<Rigidbody>() && pushed.Add(c.GetComponent<Rigidbody>())){
-				c.GetComponent<Rigidbody>().AddExplosionForce(Force/d, Explode, Radius, 0);
+				c.GetComponent<Rigidbody>().AddExplosionForce(Force/d, explosionPos, Radius, 0);
 			}
 			if(c.transform.root.GetComponent<Rigidbody>() && pushed.Add(c.transform.root.GetComponent<Rigidbody>())){
-				c.transform.root.GetComponent<Rigidbody>().AddExplosionForce(Force/d, Explode, Radius, 0);
+				c.transform.root.GetComponent<Rigidbody>().AddExplosionForce(Force/d, explosionPos, Radius, 0);
 			}
 			
 		}

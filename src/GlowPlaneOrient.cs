@@ -19,8 +19,8 @@ public class GlowPlaneOrient : MonoBehaviour {
 		// Needs a child at index 0 with a Renderer. Its alpha grows with the squared distance to
 		// the camera, reaching 1 at 100 units.
 		Renderer glow = transform.GetChild(0).GetComponent<Renderer> ();
-		float dist = (m_Camera.transform.position - transform.position).sqrMagnitude;
-		glow.material.color = new Color (0f, 0f, 0f, dist*0.0001f);
+		float sqrDist = (m_Camera.transform.position - transform.position).sqrMagnitude;
+		glow.material.color = new Color (0f, 0f, 0f, sqrDist*0.0001f);
 	
 	}
 }

@@ -42,11 +42,10 @@ public class HackOff : Photon.MonoBehaviour {
 	IEnumerator step () {
 		yield return new WaitForSeconds(0.5f);
 		while (true) {
-			DateTime nowTime = System.DateTime.Now;
-			long nowTicks = nowTime.Ticks/TimeSpan.TicksPerMillisecond; 
+			long nowMillis = System.DateTime.Now.Ticks/TimeSpan.TicksPerMillisecond; 
 			// Wall-clock milliseconds turned into seconds, so a stalled frame gives a longer
 			// interval instead of a fake speed spike.
-			float timeElapsed = Mathf.RoundToInt(nowTicks - timeOfLastSample)*0.001f;
+			float timeElapsed = Mathf.RoundToInt(nowMillis - timeOfLastSample)*0.001f;
 			
 			Vector3 curPos = car.tf.position;
 			curPos.y = 0f; // make sure we are only measuring planar distance, no hacking via flying
@@ -57,8 +56,8 @@ public class HackOff : Photon.MonoBehaviour {
 			// Ring index runs 1 to 10 and wraps, so the slot written is cPrevAvgSpeedSamples-1.
 			if(++cPrevAvgSpeedSamples>10) cPrevAvgSpeedSamples = 1;
 			// Example: 60 units in 0.5 s gives a sample of 120.
-			prevAvgSpeedSamples[cPrevAvgSpeedSamples-1] = Mathf.FloorToInt((float)distTraveled/(float)timeElapsed);
-			timeOfLastSample = nowTicks;
+			prevAvgSpeedSamples[cPrevAvgSpeedSamples-1] = Mathf.FloorToInt((float)distTraveled/timeElapsed);
+			timeOfLastSample = nowMillis;
 			
 			avgSpeed = 0;
 			for(int c = 0; c<10; c++) avgSpeed+= prevAvgSpeedSamples[c];

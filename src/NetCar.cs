@@ -26,7 +26,7 @@ public class NetCar : Photon.MonoBehaviour {
 
 	[HideInInspector] public mgNetPlayer netPlayer;
 	
-	private float tlfw; //timelastFlagWon
+	private float timeLastFlagWon;
 	
 	/// <summary>
 	/// Order matters: in the Garage the PhotonView is destroyed and the method returns before any
@@ -89,16 +89,15 @@ public class NetCar : Photon.MonoBehaviour {
 		if ( car.player.isPlayer || (Application.loadedLevelName == "Garage")) {
 			// Colour choice is stored per login and per car type. A value of 0 means no choice,
 			// and n selects carColorChoices[n-1], so a stored 3 picks the third entry.
-			int m_carColorChoice = PlayerPrefs.GetInt( phpLogin.formLogin+"-carColor"+car.carTypeNum, 0 );
-			if (m_carColorChoice > 0) {
+			int savedColorChoice = PlayerPrefs.GetInt( phpLogin.formLogin+"-carColor"+car.carTypeNum, 0 );
+			if (savedColorChoice > 0) {
 				MainMenu mm = FindObjectOfType( typeof(MainMenu) ) as MainMenu;
-				MainMenu.carColorChoice = MainMenu.carColorChoices[m_carColorChoice-1];
+				MainMenu.carColorChoice = MainMenu.carColorChoices[savedColorChoice-1];
 				car.assignColor( MainMenu.carColorChoice );
 			}
 		}
 
-		// Bots are always tagged Enemy, even in single player. Remote cars are Enemy only when
-		// networked.
+		// Bots are always tagged Enemy, and so are the cars of other players.
 		if ( (!Game.isSinglePlayer && !netPlayer.photonView.isMine) || car.player.isBot) {
 			gameObject.tag	= "Enemy";
 
@@ -378,14 +377,14 @@ public class NetCar : Photon.MonoBehaviour {
 			
 	void flagWon() {
 		
-		// A second capture within 4 seconds of the last one is dropped. tlfw starts at 0, so a
-		// capture in the first 4 seconds of play is dropped too.
-		float lTime = Time.time - tlfw;
-		if (lTime < 4f) {
+		// A second capture within 4 seconds of the last one is dropped. timeLastFlagWon starts at 0,
+		// so a capture in the first 4 seconds of play is dropped too.
+		float secsSinceLastFlagWon = Time.time - timeLastFlagWon;
+		if (secsSinceLastFlagWon < 4f) {
 			print ("!!!!!!!!!!!!!!   CHEATER   !!!!!!!!!!!!!!!!!!!");
 			return;
 		}
-		tlfw = Time.time;		
+		timeLastFlagWon = Time.time;		
 		
 		// The cooldown is already reset before this mode check, so a call outside battle still
 		// starts a new 4-second window.
@@ -524,8 +523,8 @@ public class NetCar : Photon.MonoBehaviour {
 			return;
 		}
 
-		// The damage counters go down before armor is applied and before the self-hit check, so
-		// they hold the raw amount as a negative running total, including hits on yourself.
+		// The damage counters take the raw amount before armor is applied and before the self-hit
+		// check, so hits on yourself count too; damage arrives negative, so they grow.
 		enemy.damageICaused -= dmg;
 		g.player.damageICausedSinceCapture -= dmg;
 		// Armor scales the hit, for example 20 damage with a coefficient of 0.5 gives 10.
@@ -632,7 +631,7 @@ public class Paths : MonoBehaviour {
 		g = FindObjectOfType( typeof(Game) ) as Game;
 		
 		//we must add the all points, not just those that make race finish line!! begform others to walk..
-		pFinishLinePathNum = (int) points.Count;
+		pFinishLinePathNum = points.Count;
 	}
 }
 /// <summary>
@@ -818,12 +817,12 @@ public class Player : MonoBehaviour {
 			// The reset countdown lasts 3 seconds. The cooldown is 10 seconds, 1 in the editor,
 			// and 2 when the network is off; the message counts down from that cooldown.
 			if ( cCommitingSuicide == 0 && g.mode != "countdown") { //prevent suicide in countdown mode
-				bool c = false;
+				bool resetKeyHeld = false;
 				if (Input.GetKey(KeyCode.X) || Input.GetKey(KeyCode.R) ) {
-					c = true;
+					resetKeyHeld = true;
 				}
 				
-				if ( c ) {
+				if ( resetKeyHeld ) {
 					float delta = Time.time - prevSuicideTime;
 					float cMin = 10f;
 					if (Application.isEditor) {

@@ -10,18 +10,18 @@ public class Skidsmoke : MonoBehaviour {
     ParticleEmitter smokeEmitter;
     ParticleSystem pSys;
     Transform tf;
-    float tireTadius;
+    float tireRadius;
     mgCar car;
     void Awake() {
         tf = transform;
         car = tf.root.GetComponent("mgCar") as mgCar;
-        tireTadius = GetComponent<WheelCollider>().radius;
+        tireRadius = GetComponent<WheelCollider>().radius;
         superWheel = GetComponent("SuperWheel") as SuperWheel;
 
         smoke = Instantiate(smokePrefab);
         smoke.transform.parent = tf;
         // Placed one tyre radius below the wheel centre, at the contact point.
-        smoke.transform.localPosition = new Vector3(0, -tireTadius, 0);
+        smoke.transform.localPosition = new Vector3(0, -tireRadius, 0);
         smokeEmitter = smoke.GetComponent<ParticleEmitter>();
         pSys = smoke.GetComponent<ParticleSystem>();
     }

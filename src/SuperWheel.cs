@@ -84,8 +84,7 @@ public class SuperWheel : MonoBehaviour {
         float groundAmount = 0; // ray/spring pressure
 
         if (!car.useRayCol) {
-            WheelHit wheelCheck;
-            wheelCheck = new WheelHit();
+            WheelHit wheelCheck = new WheelHit();
             if (wheelCol.GetGroundHit(out wheelCheck)) {
                 isGrounded = true;
                 groundPoint = wheelCheck.point;
@@ -111,7 +110,7 @@ public class SuperWheel : MonoBehaviour {
             // The ray hits only the "Ground" layer. It starts one radius above the wheel and
             // reaches one radius below it.
             int terrainMask = (1 << LayerMask.NameToLayer("Ground"));
-            LayerMask checkMask = (int)terrainMask;
+            LayerMask checkMask = terrainMask;
 
             if (Physics.Raycast(tf.position + tf.up * radius, -tf.up, out rayCheck, radius * 2, checkMask)) {
                 isGrounded = true;

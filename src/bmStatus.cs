@@ -14,7 +14,7 @@ public class bmStatus : MonoBehaviour {
 	float starttime;
 	Vector3 velositydamage;
 	AudioSource audioSource;
-	float timetemp;
+	float lastRegenTime;
 	bool isLocalPlayer = false;
 	Game g;
 	Player player;
@@ -33,8 +33,8 @@ public class bmStatus : MonoBehaviour {
 		if( Hpmax <= 0 || Hpmax < Hp ){
 			Hpmax = Hp;
 		}
-		timetemp = Time.time;
-		audioSource = gameObject.AddComponent<AudioSource> () as AudioSource;
+		lastRegenTime = Time.time;
+		audioSource = gameObject.AddComponent<AudioSource> ();
 		audioSource.rolloffMode = AudioRolloffMode.Linear;
 		starttime = Time.time;
 		// Applies to every audio source on the object, including the one just added.
@@ -55,9 +55,9 @@ public class bmStatus : MonoBehaviour {
 			Dead();
 		}
 		// Regeneration ticks about once a second, e.g. Hpregen 5 adds 5 Hp per second.
-		if(Time.time>timetemp + 1.0f ){
+		if(Time.time>lastRegenTime + 1.0f ){
 			Hp+=Hpregen;
-			timetemp = Time.time;
+			lastRegenTime = Time.time;
 		}
 		if( Hp > Hpmax ){
 			Hp = Hpmax;
@@ -102,8 +102,8 @@ public class bmStatus : MonoBehaviour {
 	
 	void ExplosionBody(){
 		if(DeadbodyExplosion != null){
-			GameObject	enemy = (GameObject)Instantiate(DeadbodyExplosion,Oldbody.transform.position,Oldbody.transform.rotation);
-			Destroy(enemy, 9);
+			GameObject	explosion = (GameObject)Instantiate(DeadbodyExplosion,Oldbody.transform.position,Oldbody.transform.rotation);
+			Destroy(explosion, 9);
 		}
 		Destroy(RootBody);
 	}
@@ -113,9 +113,9 @@ public class bmStatus : MonoBehaviour {
 		g.player.SendMessage("bugKill");
 		if(Hitsound.Length>0)AudioSource.PlayClipAtPoint(Hitsound[Random.Range(0,Hitsound.Length)],transform.position);
 		if(Deadbody != null){
-			GameObject	enemy = (GameObject)Instantiate(Deadbody,Oldbody.transform.position,Oldbody.transform.rotation);
-			CopyTransformsRecurse(Oldbody.transform, enemy );
-			Destroy(enemy, 9);
+			GameObject	deadBody = (GameObject)Instantiate(Deadbody,Oldbody.transform.position,Oldbody.transform.rotation);
+			CopyTransformsRecurse(Oldbody.transform, deadBody );
+			Destroy(deadBody, 9);
 		}
 		Destroy(RootBody);
 	}

@@ -335,32 +335,32 @@ public class mgCar : MonoBehaviour {
   }
 
   // -------
-  public void showChildren(GameObject obj, bool _bool) {
+  public void showChildren(GameObject obj, bool visible) {
     if (obj == null) return;
-    showChildren(obj.transform, _bool);
+    showChildren(obj.transform, visible);
   }
 
   // -------
-  public void showChildren(Transform obj, bool _bool) {
+  public void showChildren(Transform obj, bool visible) {
     if (obj == null) return;
     if (obj.GetComponent<Renderer>()) {
-      obj.GetComponent<Renderer>().enabled = _bool;
+      obj.GetComponent<Renderer>().enabled = visible;
     }
     // Only three levels below obj are visited; renderers nested deeper stay unchanged.
-    for (int i=0; i<obj.transform.GetChildCount(); i++) {
-      Transform child = obj.transform.GetChild(i);
+    for (int i=0; i<obj.GetChildCount(); i++) {
+      Transform child = obj.GetChild(i);
       if (child.GetComponent<Renderer>()) {
-        child.GetComponent<Renderer>().enabled = _bool;
+        child.GetComponent<Renderer>().enabled = visible;
       }
-      for (int j=0; j<child.transform.GetChildCount(); j++) {
-        Transform child2 = child.transform.GetChild(j);
+      for (int j=0; j<child.GetChildCount(); j++) {
+        Transform child2 = child.GetChild(j);
         if (child2.GetComponent<Renderer>()) {
-          child2.GetComponent<Renderer>().enabled = _bool;
+          child2.GetComponent<Renderer>().enabled = visible;
         }
-        for (int k=0; k<child2.transform.GetChildCount(); k++) {
-          Transform child3 = child2.transform.GetChild(k);
+        for (int k=0; k<child2.GetChildCount(); k++) {
+          Transform child3 = child2.GetChild(k);
           if (child3.GetComponent<Renderer>()) {
-            child3.GetComponent<Renderer>().enabled = _bool;
+            child3.GetComponent<Renderer>().enabled = visible;
           }
         }
       }
@@ -397,8 +397,7 @@ public class mgCar : MonoBehaviour {
       spawnPos = GameObject.Find("spawnPos_"+player.teamName).transform;
     }
     else if (Game.multiplayerMode == "arena") {
-      Point p;
-      p = (Point) Game.paths.points[0];
+      Point p = (Point) Game.paths.points[0];
       startposT = GameObject.Find("startpos").transform;
       if (startposT != null) {
         startposT.position = new Vector3(startposT.position.x, p.position.y, startposT.position.z);
@@ -602,13 +601,13 @@ public class mgCar : MonoBehaviour {
 
     if (blastObjs != null && blastObjs.Length > 0) {
       foreach (GameObject blastObj in blastObjs) {
-        GameObject obj2 = (GameObject)Instantiate(blastObj, tf.position + new Vector3(0,1,0) + Random.onUnitSphere*2, Quaternion.identity);
+        GameObject blastPiece = (GameObject)Instantiate(blastObj, tf.position + new Vector3(0,1,0) + Random.onUnitSphere*2, Quaternion.identity);
         if (blastObjRndForce != 0) {
           // The outward push from the car's centre adds spin because the spawn points are offset
           // randomly.
-          obj2.GetComponent<Rigidbody>().AddForce((obj2.transform.position - transform.position)*900);	// push outward, so spin is added
-          obj2.GetComponent<Rigidbody>().AddForce(Random.onUnitSphere*blastObjRndForce);
-          obj2.GetComponent<Rigidbody>().velocity += rb.velocity;
+          blastPiece.GetComponent<Rigidbody>().AddForce((blastPiece.transform.position - transform.position)*900);	// push outward, so spin is added
+          blastPiece.GetComponent<Rigidbody>().AddForce(Random.onUnitSphere*blastObjRndForce);
+          blastPiece.GetComponent<Rigidbody>().velocity += rb.velocity;
         }
       }
     }
@@ -630,19 +629,19 @@ public class mgCar : MonoBehaviour {
   }
 
   // --------
-  public void setActive(bool _bool) {
-    isActive = _bool;
+  public void setActive(bool active) {
+    isActive = active;
     if (antennae != null) {
-      showChildren(antennae, _bool);
+      showChildren(antennae, active);
     }
 
     Rigidbody[] rbs = transform.GetComponents<Rigidbody>();
     foreach (Rigidbody r in rbs) {
-      r.isKinematic = !_bool;
+      r.isKinematic = !active;
     }
 
     foreach (GameObject obj in deactivateOnDeathObjs) {
-      if (obj != null) obj.SetActive(_bool);
+      if (obj != null) obj.SetActive(active);
     }
   }
 
@@ -769,8 +768,8 @@ public class mgCar : MonoBehaviour {
 
       // The bar grows with camera distance so it stays readable: at 100 units with scaleCoef 1 the
       // scale is 0.2 + 1.6 = 1.8.
-      float clampedDistFromCam = Vector3.Distance(Camera.main.transform.position, tf.position) * 0.016f;
-      scaleCoef = 0.2f + clampedDistFromCam * healthBarScaleCoef;
+      float scaledDistFromCam = Vector3.Distance(Camera.main.transform.position, tf.position) * 0.016f;
+      scaleCoef = 0.2f + scaledDistFromCam * healthBarScaleCoef;
 
       Vector3 healthBarScale = new Vector3(scaleCoef, scaleCoef*0.7f, scaleCoef);
       // Lower armorCoef from shield upgrades lengthens the bar: 0.5/armorCoef, e.g. 0.5 at armor 1
@@ -793,7 +792,7 @@ public class mgCar : MonoBehaviour {
 
 
     if (player.isPlayer && GameObject.FindGameObjectWithTag("ForceField-"+player.enemyTeamName) != null) {  // remove enemy force field when we join a team
-      GameObject ff = GameObject.FindGameObjectWithTag("ForceField-"+player.enemyTeamName).gameObject;
+      GameObject ff = GameObject.FindGameObjectWithTag("ForceField-"+player.enemyTeamName);
       ff.layer = LayerMask.NameToLayer("ForceField-on");
       ff.SendMessage("setOrigAlpha", 0.2f);
     }
@@ -1210,13 +1209,13 @@ public class mgCar : MonoBehaviour {
           rb.AddRelativeTorque(new Vector3(0, 0, localAngVel * Mathf.Abs(rightness) * rb.mass * 1000));
 
       } else {
-        float forwards = 1.2f;
+        float uprightStrength = 1.2f;
         // Weaken the upright spring to 20% (1.2 becomes 0.24) when fully airborne or fully
         // grounded, so it mostly acts while the car is tipping onto two or three wheels.
         if (wheelsOnGround <= 0 || wheelsOnGround >= 4) {
-          forwards *= 0.2f;
+          uprightStrength *= 0.2f;
         }
-        rb.AddRelativeTorque(new Vector3(upness * rb.mass * uprightSpringCoef * forwards, 0, rightness * rb.mass * uprightSpringCoef * forwards));
+        rb.AddRelativeTorque(new Vector3(upness * rb.mass * uprightSpringCoef * uprightStrength, 0, rightness * rb.mass * uprightSpringCoef * uprightStrength));
       }
 
     } // end pushUprightIfFlipped

@@ -81,7 +81,7 @@ public class mgGun : Photon.MonoBehaviour
 		
 		if (car.player.isBot)
 		{
-			int numRacesDone = PlayerPrefs.GetInt(""+phpLogin.formLogin+"-numberOfRacesDone", 0);
+			int numRacesDone = PlayerPrefs.GetInt(phpLogin.formLogin+"-numberOfRacesDone", 0);
 			int firePowerLow = 7-numRacesDone;
 			
 			if (firePowerLow<1) firePowerLow=1;
@@ -140,21 +140,21 @@ public class mgGun : Photon.MonoBehaviour
 
 	////////////////////////////////////////////////
 	///PANNING
-		private void setPanning(bool _bool)
+		private void setPanning(bool panning)
 		{
 			if (g.player.isInCar) 
 			{
-				Screen.lockCursor=_bool;
-				Cursor.visible=!_bool;
+				Screen.lockCursor=panning;
+				Cursor.visible=!panning;
 				
 				mousePos=new Vector2(Screen.width/2,Screen.height/2);
 				prevMouseLoc=mousePos;
 			}
 			
-			CarCam.viewModeAimed=_bool;
-			isPanning=_bool;
+			CarCam.viewModeAimed=panning;
+			isPanning=panning;
 			
-			car.showChildren(car.cockpit,_bool);
+			car.showChildren(car.cockpit,panning);
 		}
 	/////////////////////////////////////////////
 	///UPDATE
@@ -242,12 +242,12 @@ public class mgGun : Photon.MonoBehaviour
 				if ((myDistToPlayerPathPos>5 || car.health<100) && distToPlayer>enemyFireForwardShort && distToPlayer<enemyFireForwardLong && Random.Range(0,distBetweenPos*car.health)<90)
 				{
 					isFiring=true;
-					Vector3 maskToPlayerVelocity=g.player.drivingCar.rb.velocity;
+					Vector3 playerVelocity=g.player.drivingCar.rb.velocity;
 					
 					float aheadCoef=Random.Range(enemyFireAheadCoef,enemyFireAheadCoef*3);
 					if (g.player.drivingCar.rb.velocity.magnitude<2) aheadCoef=0;
 					
-					aimPos=g.player.tf.position+maskToPlayerVelocity*aheadCoef+g.player.tf.forward*distBetweenPos*aheadCoef;
+					aimPos=g.player.tf.position+playerVelocity*aheadCoef+g.player.tf.forward*distBetweenPos*aheadCoef;
 					aimPos.y=g.player.tf.position.y+1;
 				}
 				
@@ -260,8 +260,8 @@ public class mgGun : Photon.MonoBehaviour
 			}
 			else
 			{
-				var enemyMask = 1 << LayerMask.NameToLayer("Player"); var carAndTrackEightMask = 1 << LayerMask.NameToLayer("Ignore Raycast"); var notProjectile = 1 << LayerMask.NameToLayer("Projectile"); var trackPhysicsWalls = 1 << LayerMask.NameToLayer("TrackWall");
-				mask=~(enemyMask | carAndTrackEightMask | notProjectile | trackPhysicsWalls);
+				var playerMask = 1 << LayerMask.NameToLayer("Player"); var ignoreRaycastMask = 1 << LayerMask.NameToLayer("Ignore Raycast"); var projectileMask = 1 << LayerMask.NameToLayer("Projectile"); var trackWallMask = 1 << LayerMask.NameToLayer("TrackWall");
+				mask=~(playerMask | ignoreRaycastMask | projectileMask | trackWallMask);
 				
 				if (Game.optionsMenuVisible) return;
 				

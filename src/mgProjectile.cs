@@ -44,7 +44,7 @@ public class mgProjectile : MonoBehaviour
 	
 	void Awake ()
 	{
-		g = FindObjectOfType<Game>() as Game;
+		g = FindObjectOfType<Game>();
 		tf = transform;
 		rb = GetComponent<Rigidbody>();
 		if (blueFX != null) 
@@ -279,7 +279,7 @@ public class mgProjectile : MonoBehaviour
 		}
 		
 		float dist;
-		float distCoef = explodeDistThresh + additionalDamageArea;
+		float damageRadius = explodeDistThresh + additionalDamageArea;
 		
 		if (teamEnemies != null) 
 		{
@@ -291,7 +291,7 @@ public class mgProjectile : MonoBehaviour
 				
 				dist = Vector3.Distance(tf.position, e.tf.position);
 				
-				if (dist < distCoef) 
+				if (dist < damageRadius) 
 				{
 					float dmg = 0;
 					
@@ -329,19 +329,14 @@ public class mgProjectile : MonoBehaviour
 						}
 						
 						
-						bool isContentPlayer = false;
-						
-						if (car.player != null && car.player.isPlayer) { isContentPlayer = true; }
+						bool isContentPlayer = car.player != null && car.player.isPlayer;
 						
 						
 						if (isContentPlayer) 
 						{
 							if (dmg < 0) 
 							{
-								if (forShowOnly) 
-								{
-								}
-								else 
+								if (!forShowOnly) 
 								{
 									causeDamage(e.drivingCar, dmg);
 								}
@@ -415,18 +410,18 @@ public class mgProjectile : MonoBehaviour
 		
 		if (damageBlast != null) 
 		{
-			GameObject bg;
+			GameObject blast;
 			// _dmg is negative, so this tests whether the hit is lethal.
 			if (_damagedCar.health + _dmg <= 0) 
 			{
-				bg = Instantiate(damageBlastBIG, _damagedCar.tf.position, transform.rotation) as GameObject;
+				blast = Instantiate(damageBlastBIG, _damagedCar.tf.position, transform.rotation) as GameObject;
 			}
 			else 
 			{
-				bg = Instantiate(damageBlast, transform.position, transform.rotation) as GameObject;
+				blast = Instantiate(damageBlast, transform.position, transform.rotation) as GameObject;
 			}
 			
-			Destroy(bg, 2);
+			Destroy(blast, 2);
 		}
 		
 		if (_damagedCar.isPickUp) 
@@ -467,13 +462,11 @@ public class mgProjectile : MonoBehaviour
 			
 			foreach (mgCar c in cs) 
 			{
-				mgCar o = (mgCar)c;
-				
-				if (o != null  &&  o.player != null  &&  car.player != null) 
+				if (c != null  &&  c.player != null  &&  car.player != null) 
 				{
-					if ((o.player.teamName != car.player.teamName) || car.player.teamName == "neutral") 
+					if ((c.player.teamName != car.player.teamName) || car.player.teamName == "neutral") 
 					{
-						ls.Add(o.player);
+						ls.Add(c.player);
 					}
 				}
 			}

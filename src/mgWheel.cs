@@ -51,7 +51,7 @@ public class mgWheel : MonoBehaviour
 	{
 		WheelHit hit = new WheelHit();
 		
-		Vector3 val;
+		Vector3 graphicPosGoal;
 		
 		if (wheel.GetGroundHit(out hit)) 
 		{	
@@ -59,11 +59,11 @@ public class mgWheel : MonoBehaviour
 			
 			// Offset of the contact below the wheel's rest point, clamped to [-radius, 0] so the
 			// graphic only drops toward the ground.
-			val = wheel.transform.up * Mathf.Clamp((wheel.radius + wheel.transform.InverseTransformPoint(hit.point).y), -maxReach, 0);
+			graphicPosGoal = wheel.transform.up * Mathf.Clamp((wheel.radius + wheel.transform.InverseTransformPoint(hit.point).y), -maxReach, 0);
 		}
 		else 
 		{
-			val = Vector3.zero;
+			graphicPosGoal = Vector3.zero;
 			hit.point = tf.position;	// no ground contact: the wheel's own velocity
 		}
 		
@@ -81,9 +81,9 @@ public class mgWheel : MonoBehaviour
 			wheelGraphic.parent.localEulerAngles = gWheelEuler;
 		}
 		
-		val.y += graphicYoffset;
+		graphicPosGoal.y += graphicYoffset;
 		
-		wheelGraphic.localPosition = Vector3.Lerp(wheelGraphic.localPosition, val, Time.deltaTime * wheelGraphicPosLerpCoef);
+		wheelGraphic.localPosition = Vector3.Lerp(wheelGraphic.localPosition, graphicPosGoal, Time.deltaTime * wheelGraphicPosLerpCoef);
 		
 		wheelVelo = car.rb.GetPointVelocity(hit.point);
 		groundSpeed = tf.InverseTransformDirection(wheelVelo);
