@@ -464,7 +464,7 @@ public class Game : MonoBehaviour {
 		return null;
 	}
 
-	public void showChildren(GameObject obj, bool _bool){
+	public void showChildren(GameObject obj, bool show){
 	}
 
 	public void StartBattle(){
@@ -487,8 +487,8 @@ public class Game : MonoBehaviour {
 		if(player != null && _photonID == player.photonID){return player;}
 		
 		for(int i=0; i<otherPlayers.Count; i++){
-			if((otherPlayers[i] as Player).photonID ==_photonID){
-				return otherPlayers[i] as Player;
+			if(otherPlayers[i].photonID ==_photonID){
+				return otherPlayers[i];
 			}
 		}
 		return null;
@@ -500,7 +500,7 @@ public class Game : MonoBehaviour {
 	public mgCar getCarByActorID(int _actorID){
 		if(_actorID == player.actorID){return player.drivingCar;}
 		for(int i=0; i<otherPlayers.Count; i++){
-			if((otherPlayers[i] as Player).actorID ==_actorID){
+			if(otherPlayers[i].actorID ==_actorID){
 				return otherPlayers[i].drivingCar;
 			}
 		}
@@ -518,7 +518,7 @@ public class Game : MonoBehaviour {
 	
 
 	
-	public void flagCaptured(Player winCar){
+	public void flagCaptured(Player winner){
 	}
 	
 	//TEAM functions:  BEGIN
@@ -575,7 +575,7 @@ public class Game : MonoBehaviour {
 	public void enterCar(mgCar newDrivingCar){
 		if(GameObject.FindGameObjectsWithTag("DisableInCar").Length > 0){
 			foreach (GameObject g in GameObject.FindGameObjectsWithTag("DisableInCar")){
-					g.gameObject.GetComponent<Collider>().isTrigger = true;
+					g.GetComponent<Collider>().isTrigger = true;
 			}	
 		}
 	

@@ -17,7 +17,7 @@ class SceneSettings
 
 class AmbientParticleSettings
 {
-    float minSiz;
+    float minSize;
     float maxSize;
     float minEmission;
     float maxEmission;

@@ -59,19 +59,19 @@ public class GarageUIMain : MonoBehaviour
 		{
       // Delegates to the 3D arrow so its wrap and lock logic runs, then reads the updated choice;
       // SendMessage runs before the next line.
-      GameObject.Find("screen_ArrowL").gameObject.SendMessage("OnMouseUp");
+      GameObject.Find("screen_ArrowL").SendMessage("OnMouseUp");
       updateCar (btn_garage_Arrow2.curChosenNum);
 		});
 
 		nextButton.onClick.AddListener(() =>
 		{
-      GameObject.Find("screen_ArrowR").gameObject.SendMessage("OnMouseUp");
+      GameObject.Find("screen_ArrowR").SendMessage("OnMouseUp");
       updateCar (btn_garage_Arrow2.curChosenNum);
 		});
 
 		startButton.onClick.AddListener(() =>
 		{
-      GameObject.Find("screen_Go").gameObject.SendMessage("OnMouseUp");
+      GameObject.Find("screen_Go").SendMessage("OnMouseUp");
 		});
 
 		InteropEventDispatcher.getInstance().UpgradeLevelChangeEvent += renderUpgradeChange;
@@ -185,9 +185,9 @@ public class GarageUIMain : MonoBehaviour
   /// <summary>
   /// Every spend, upgrades included, also records curCarNum as purchased at its current price.
   /// </summary>
-  private void spendBucks(int num)
+  private void spendBucks(int amount)
   {
-    phpLogin.curBeldatroBucks -= num;
+    phpLogin.curBeldatroBucks -= amount;
     PlayerPrefs.SetInt(phpLogin.formLogin + "-bucks", phpLogin.curBeldatroBucks);
     moneyText.text = string.Empty + phpLogin.curBeldatroBucks;
     PlayerPrefs.SetInt(phpLogin.formLogin + "-purchased-car" + curCarNum, Game.reqPriceCars[curCarNum - 1]);

@@ -239,8 +239,7 @@ public class InteropEventDispatcher
         if (GetSettingsEvent != null)
         {
             // With several listeners, only the last one's settings are returned.
-            SettingsRep settings = GetSettingsEvent.Invoke();
-            return settings;
+            return GetSettingsEvent.Invoke();
         }
         else
         {

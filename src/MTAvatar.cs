@@ -97,10 +97,10 @@ public class MTAvatar : MonoBehaviour {
 			// together.
 			string element = cfg[i++];
 			string matname = cfg[i];
-			string[] matt = matname.Split('_');
-			string tops = matt[0];
+			string[] matParts = matname.Split('_');
+			string tops = matParts[0];
 			
-			GameObject elem = outfit.transform.FindChild(matt[1]).gameObject;
+			GameObject elem = outfit.transform.FindChild(matParts[1]).gameObject;
 			elem.SetActive(true);
 
 			// A material name not in the pack gives null.

@@ -210,32 +210,32 @@ public class MainMenu : MonoBehaviour {
 				string carName = (FindObjectOfType(typeof(mgCar)) as mgCar).carName;
 				GUI.Label(new Rect(motorBucksLabelPos.x+20,motorBucksLabelPos.y-35,300,100), carName);
 				GUI.Label(new Rect(motorBucksLabelPos.x,motorBucksLabelPos.y,300,100), "$"+phpLogin.curMotorBucks,bigBucksLabelStyle);
-				int baseUpgrd = 0;
+				int upgradeLevel = 0;
 				for(int i=1; i<=Game.totalUpgrades; i++) {
 					// Upgrades are stored in PlayerPrefs per login, car and stat, for example
 					// "name.2.3". A missing key reads as 0.
 					string keyName = phpLogin.formLogin+"."+Game.chosenCarNum+"."+i;
 					int curBaseStatAmt = Game.getBaseCarUpgrade(Game.chosenCarNum,i);
 					int playerModStatAmt = PlayerPrefs.GetInt(keyName);
-					baseUpgrd = curBaseStatAmt + playerModStatAmt;
+					upgradeLevel = curBaseStatAmt + playerModStatAmt;
 					
 					// The base value plus the player's upgrades indexes statsDots, so statsDots
 					// needs maxUpgradeLevelPerStat+1 entries. Any higher total would throw.
-					Texture statDots = statsDots[baseUpgrd];
+					Texture statDots = statsDots[upgradeLevel];
 					Rect gui_rect = new Rect(statsDotsPosStart.x,statsDotsPosStart.y+(i-1)*statsDotsYspace,statsDotsDim.x,statsDotsDim.y);
 					GUI.Label(gui_rect,statDots);
 
 					gui_rect.y -= 10;
 					gui_rect.x += statsDotsDim.x-10;
-					int nextUpgradeCost = Game.costForUpgrade(baseUpgrd);
+					int nextUpgradeCost = Game.costForUpgrade(upgradeLevel);
 					int lastUpgradeCost = 0;
-					if(baseUpgrd > 0) {
+					if(upgradeLevel > 0) {
 						// Removing an upgrade refunds the price of the level below the current
 						// one, which is what was paid to reach the current level.
-						lastUpgradeCost = Game.costForUpgrade(baseUpgrd-1);
+						lastUpgradeCost = Game.costForUpgrade(upgradeLevel-1);
 					}
 					string lblStr = "$"+nextUpgradeCost;
-					if(baseUpgrd>=Game.maxUpgradeLevelPerStat) {
+					if(upgradeLevel>=Game.maxUpgradeLevelPerStat) {
 						lblStr = "Maxed";
 					}
 					GUI.Label(gui_rect,lblStr,smallBucksLabelStyle);
@@ -252,7 +252,7 @@ public class MainMenu : MonoBehaviour {
 					Rect gui_plusRect = new Rect(gui_minusRect.x+gui_minusRect.width,gui_minusRect.y,statsBtnPlusOV.width,statsBtnPlusOV.height);
 					// The plus button is drawn only when the player can afford the next level and
 					// the stat is below the maximum.
-					if(phpLogin.curMotorBucks>=nextUpgradeCost && baseUpgrd<Game.maxUpgradeLevelPerStat) {
+					if(phpLogin.curMotorBucks>=nextUpgradeCost && upgradeLevel<Game.maxUpgradeLevelPerStat) {
 						if(GUI.Button( gui_plusRect,string.Empty,plusStyle)) {
 							PlayerPrefs.SetInt(keyName,playerModStatAmt+1);
 							phpLogin.curMotorBucks-=nextUpgradeCost;
@@ -565,8 +565,7 @@ public class MainMenu : MonoBehaviour {
 						GUILayout.Space(25);
 					if(Game.isSinglePlayer || Game.sponsor=="tallezo.com") {
 						GUILayout.Space(140);
-						GUIStyle staticBtnStyle = customSkin.GetStyle("bigStyle");
-						GUIStyle btnStyle = staticBtnStyle;
+						GUIStyle btnStyle = customSkin.GetStyle("bigStyle");
 						if(GUILayout.Button("Quick Play",btnStyle,GUILayout.Width(200))) {
 							pIsHost = true;
 							pRoomName = "Room "+UnityEngine.Random.Range(1000,9999);
@@ -728,8 +727,7 @@ public class MainMenu : MonoBehaviour {
 									// first joinable room.
 									if(Game.isSinglePlayer || phpLogin.curLevel < 3 && Game.sponsor=="tallezo.com" && availableRoomCount==1) {
 										GUILayout.Space(165);
-										GUIStyle staticBtnStyle = customSkin.GetStyle("bigStyle");
-										GUIStyle btnStyle = staticBtnStyle;
+										GUIStyle btnStyle = customSkin.GetStyle("bigStyle");
 										if(GUILayout.Button("Quick Play",btnStyle,GUILayout.Width(200))) {
 											pIsHost = false;
 											pRoomName = room.name;
@@ -773,11 +771,11 @@ public class MainMenu : MonoBehaviour {
 				GUILayout.BeginHorizontal();{
 					GUILayout.Label("Players:",GUILayout.Width(btnW));
 					scrollPos = GUILayout.BeginScrollView(scrollPos);{
-						foreach(RoomInfo room2 in PhotonNetwork.GetRoomList()) {
+						foreach(RoomInfo room in PhotonNetwork.GetRoomList()) {
 							int roomReqLvl = 0;
 							int roomNetVersion=0;
-							if(room2.customProperties["netVersion"]!=null) {
-								roomNetVersion = (int)room2.customProperties["netVersion"];
+							if(room.customProperties["netVersion"]!=null) {
+								roomNetVersion = (int)room.customProperties["netVersion"];
 							} else {
 								roomNetVersion = Game.netVersion; // used by max 2 players before this was built
 							}
@@ -785,7 +783,7 @@ public class MainMenu : MonoBehaviour {
 							if(roomNetVersion>Game.netVersion) {
 								continue; // don't show rooms with incompatable vehicle performance
 							}
-							if(Game.title=="MotorToons" && room2.customProperties["levelName"] as string=="Spookland") {
+							if(Game.title=="MotorToons" && room.customProperties["levelName"] as string=="Spookland") {
 								if(Application.isEditor) {
 									print("WARNING: A player is found in Spookland!");
 								}
@@ -794,7 +792,7 @@ public class MainMenu : MonoBehaviour {
 								GUILayout.BeginVertical();{
 									string[] playerNicknames;
 									// Show Players
-									string roomNicknames = room2.customProperties["roomNicknames"] as string;
+									string roomNicknames = room.customProperties["roomNicknames"] as string;
 									if(roomNicknames!=null) {
 										playerNicknames = roomNicknames.Split(",".ToCharArray());
 										foreach(string playerNick in playerNicknames) {
@@ -810,8 +808,8 @@ public class MainMenu : MonoBehaviour {
 											if(findName.ToLower() != playerNick.ToLower().Substring(0,findName.Length)) continue;
 											GUILayout.BeginHorizontal();{
 											GUILayout.Label(playerNick,GUILayout.Width(140));
-											GUILayout.Label("["+room2.customProperties["levelName"]+"]"+"   \""+room2.name+"\"");
-											if(room2.playerCount >= room2.maxPlayers) {
+											GUILayout.Label("["+room.customProperties["levelName"]+"]"+"   \""+room.name+"\"");
+											if(room.playerCount >= room.maxPlayers) {
 												GUILayout.Label("[FULL]",GUILayout.Width(100));
 											}
 											else if(roomReqLvl == -1 || roomReqLvl > phpLogin.curLevel) {
@@ -821,8 +819,8 @@ public class MainMenu : MonoBehaviour {
 												string btnLbl = "JOIN";
 												if(GUILayout.Button(btnLbl,GUILayout.Width(100))) {
 													pIsHost = false;
-													pRoomName = room2.name;
-													Game.chosenMapName = room2.customProperties["levelName"] as string;
+													pRoomName = room.name;
+													Game.chosenMapName = room.customProperties["levelName"] as string;
 													if(Game.title=="MartianWars") {
 														loadChosenMap();
 													} else {
@@ -852,17 +850,16 @@ public class MainMenu : MonoBehaviour {
 	// -------------------------------------------
 	void getRaceRoom() {
 		RoomInfo findRoomToJoin = null;
-		int j = PhotonNetwork.GetRoomList().Length;
-		if(j==0) {
+		if(PhotonNetwork.GetRoomList().Length==0) {
 			print("..no races available..");
 			pIsHost = true;
 		} else {
-			foreach(RoomInfo Room in PhotonNetwork.GetRoomList()) {
-				if(!object.Equals(Game.chosenMapName,Room.customProperties["levelName"])) {
+			foreach(RoomInfo room in PhotonNetwork.GetRoomList()) {
+				if(!object.Equals(Game.chosenMapName,room.customProperties["levelName"])) {
 					continue;
 				}
 				int rmReqLvl = 0;
-				if(Room.playerCount>=Room.maxPlayers) {
+				if(room.playerCount>=room.maxPlayers) {
 					continue;
 				}
 				if(rmReqLvl == -1 || rmReqLvl > phpLogin.curLevel) {
@@ -870,8 +867,8 @@ public class MainMenu : MonoBehaviour {
 				}
 				// This cast throws if a room on the chosen map has no countdownToRace property. A
 				// countdown of 0 is skipped.
-				if((int)Room.customProperties["countdownToRace"]!=0) {
-					findRoomToJoin = Room;
+				if((int)room.customProperties["countdownToRace"]!=0) {
+					findRoomToJoin = room;
 					Game.chosenMapName = findRoomToJoin.customProperties["levelName"] as string;
 					break;
 				}
@@ -942,7 +939,7 @@ public class MainMenu : MonoBehaviour {
 			else {
 				if(progTextNum < 100) {
 					// After streaming finishes, the counter closes the gap to 100 in shrinking
-					// steps. For example, 50 becomes 56, then 60, and so on; integer division
+					// steps. For example, 50 becomes 56, then 61, and so on; integer division
 					// keeps every step at least 1, so 100 is always reached.
 					progTextNum+=1+(100-progTextNum)/10;
 					if(progTextNum>100) {

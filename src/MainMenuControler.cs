@@ -165,18 +165,18 @@ public class MainMenuControler : MonoBehaviour
 		_isAnimating = true;
 		for(float t = 0; t < 1; t += Time.deltaTime * 4)
 		{
-			setMainXValue(t * width);
-			setSettingsXValue((t - 1) * width);
+			setFromPanelX(t * width);
+			setToPanelX((t - 1) * width);
 			yield return null;
 		}
-		setSettingsXValue(0);
+		setToPanelX(0);
 		doneAnim();
 	}
-	void setMainXValue(float val)
+	void setFromPanelX(float val)
 	{
 		fromPanel.localPosition = new Vector3(val,0,0);
 	}
-	void setSettingsXValue(float val)
+	void setToPanelX(float val)
 	{
 		toPanel.localPosition = new Vector3(val,0,0);
 	}

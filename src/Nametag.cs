@@ -22,9 +22,9 @@ public class Nametag : MonoBehaviour {
 		tf = transform;
 		player = GetComponent<Player>();
 		
-		GameObject nghObj = (GameObject)Instantiate(nameTextPrefab);
-		nghObj.transform.parent = g.canvasUI.transform;
-		nameText = nghObj.GetComponent<Text>();
+		GameObject nameTextObj = (GameObject)Instantiate(nameTextPrefab);
+		nameTextObj.transform.parent = g.canvasUI.transform;
+		nameText = nameTextObj.GetComponent<Text>();
 	}
 
 	void Start () {

@@ -40,7 +40,7 @@ class Preload : MonoBehaviour {
         }
 
         if (GameObject.Find("progText")) {
-            progText = (GameObject.Find("progText")).GetComponent<GUIText>();
+            progText = GameObject.Find("progText").GetComponent<GUIText>();
         }
 
         // Only the "Preload" scene runs the logo intro. Until the intro ends, Update does nothing
@@ -48,7 +48,7 @@ class Preload : MonoBehaviour {
         if (Application.loadedLevelName == "Preload") {
             showingLogoIntro = true;
             if (bgImg) bgImg.GetComponent<Renderer>().enabled = false;
-            if (logoIntro) logoIntro.gameObject.active = false;
+            if (logoIntro) logoIntro.active = false;
         }
         else {
             showingLogoIntro = false;
@@ -67,9 +67,9 @@ class Preload : MonoBehaviour {
                 // WaitForSeconds counts scaled time, so at a scale of 0.01 the 0.03 s wait below
                 // lasts about 3 real seconds.
                 Time.timeScale = 0.01f;
-                (GameObject.Find("Sunlight").GetComponent<Light>() as Behaviour).enabled = false;
+                GameObject.Find("Sunlight").GetComponent<Light>().enabled = false;
                 yield return new WaitForSeconds(0.03f);
-                (GameObject.Find("Sunlight").GetComponent<Light>() as Behaviour).enabled = true;
+                GameObject.Find("Sunlight").GetComponent<Light>().enabled = true;
                 Camera.main.transform.FindChild("prelogo").gameObject.active = false;
             }
             (Camera.main.gameObject.GetComponent("GlowEffect") as Behaviour).enabled = true;
@@ -84,7 +84,7 @@ class Preload : MonoBehaviour {
                 yield return new WaitForSeconds(0.1f);
             }
 
-            logoIntro.gameObject.active = true;
+            logoIntro.active = true;
             if (sponsor == "obrarex.com" || sponsor == "solvovex.com") {
                 logoIntro.GetComponent<Collider>().enabled = false;
             }
@@ -93,7 +93,7 @@ class Preload : MonoBehaviour {
             Time.timeScale = 1;
             (GetComponent("GlowEffect") as Behaviour).enabled = false;
             (GetComponent("NoiseEffect") as Behaviour).enabled = false;
-            GetComponent<mgMarsCamOrbit>().flare.gameObject.active = false;
+            GetComponent<mgMarsCamOrbit>().flare.active = false;
             showingLogoIntro = false;
             if (bgImg) bgImg.GetComponent<Renderer>().enabled = true;
         }

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Photon callbacks a script can implement; the failure callbacks pass an object array named
-/// codeAndMsg.
+/// Photon callbacks a script can implement; the room failure callbacks pass an object array
+/// named codeAndMsg.
 /// </summary>
 public interface IPunCallbacks
 {

@@ -23,7 +23,7 @@ public class SettingsPanel : MenuPanelBase {
 
 	
 	/// <summary>
-	/// Fills the lists that render, setResolution and setQyality index into, so Init has to run
+	/// Fills the lists that render, setResolution and setQuality index into, so Init has to run
 	/// before them.
 	/// </summary>
 	public override void Init () {
@@ -112,8 +112,8 @@ public class SettingsPanel : MenuPanelBase {
 		okBtn.onClick.AddListener(()=>settingsOkClick());
 		
 
-		prevQuality.onClick.AddListener(() => {setQyality(-1);});
-		nextQuality.onClick.AddListener(() => {setQyality(1);});
+		prevQuality.onClick.AddListener(() => {setQuality(-1);});
+		nextQuality.onClick.AddListener(() => {setQuality(1);});
 		
 		nextResolution.onClick.AddListener(() => {setResolution(1);});
 		prevResolution.onClick.AddListener(() => {setResolution(-1);});
@@ -174,7 +174,7 @@ public class SettingsPanel : MenuPanelBase {
 		}
 	}
 	
-	void setQyality(int modifyer) {
+	void setQuality(int modifyer) {
 		if((cQualityIndex + modifyer >= 0) && (cQualityIndex + modifyer < qualityStrings.Count)) {
 			cQualityIndex += modifyer;
 			render ();

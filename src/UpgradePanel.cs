@@ -27,7 +27,7 @@ public class UpgradePanel : MonoBehaviour
 	public int level
 	{
 		get { return _level; }
-		// Clamps to 0..Game.maxUpgradeLevelPerStat; with a max of 5, setting 7 stores 5.
+		// Clamps to 0..Game.maxUpgradeLevelPerStat; with the max of 8, setting 9 stores 8.
 		set
 		{
 			if (value < 0)

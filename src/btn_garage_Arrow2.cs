@@ -166,7 +166,7 @@ class btn_garage_Arrow2 : MonoBehaviour
 
 	void createGarageCar ()
 	{
-		garageCar = Instantiate(cars[curChosenNum-1] as GameObject, carpos.position, carpos.localRotation) as GameObject;
+		garageCar = Instantiate(cars[curChosenNum-1], carpos.position, carpos.localRotation) as GameObject;
 		garageCar.GetComponent <mgCar> ().init ();
 		setPos ();
 	}

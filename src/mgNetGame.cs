@@ -36,7 +36,7 @@ public class mgNetGame : Photon.PunBehaviour{
 	}
 
 	void OnPhotonCreateRoomFailed() {
-		print("" + "OnPhotonCreateRoomFailed");
+		print("OnPhotonCreateRoomFailed");
 		PhotonNetwork.JoinRoom(roomName);
 	}
 

@@ -4,10 +4,8 @@ public class mgSphere : MonoBehaviour
 {
 	public void create()
 	{
-		MeshFilter meshFilter;
-		Mesh mesh;
-		meshFilter = gameObject.GetComponent<MeshFilter>();
-		mesh = meshFilter.mesh;
+		MeshFilter meshFilter = gameObject.GetComponent<MeshFilter>();
+		Mesh mesh = meshFilter.mesh;
 		mesh.Clear();
 		float radius = 1f;
 		int nbLong = 240;

@@ -206,7 +206,7 @@ public class phpLogin : MonoBehaviour {
 			case "login":
 		        GUILayout.Space(20);
 		        
-		        if (useIdNet == true) {
+		        if (useIdNet) {
 		        	GUILayout.Space(100);
 		        	formText = "\nPlease Login or Play As Guest";
 		        } else {
@@ -255,7 +255,7 @@ public class phpLogin : MonoBehaviour {
 				        	formPassword = string.Empty;
 				        	lockForms = true;
 				        	isGuest = true;
-				        	if (useIdNet == true) {
+				        	if (useIdNet) {
 				        		Idnet.I.Gui.Cfsm.SetState<IdnetGui.ClosedState>();
 				        		Idnet.I.CloseLoginRegisterGui();
 				        	}
@@ -420,7 +420,7 @@ public class phpLogin : MonoBehaviour {
 	                break;
 	            case "noAccount":
 	                formText = "PROBLEM!" + "\nWe cannot find that Login." + "\nHave you created an account?";
-	                if (Game.sponsor == "beldatro" || useIdNet == true) {
+	                if (Game.sponsor == "beldatro" || useIdNet) {
 	                	print("noAccount, so Create new account:"+formLogin+":"+formNickname);
 						guiMode = "newAccount";
 						www.Dispose();
@@ -565,11 +565,11 @@ public class phpLogin : MonoBehaviour {
     	curLevel = Game.calcLevel ( xp );
     	
     	if (Game.isSinglePlayer == false && honorPoints != updateXPstats_prevXP) {
-    		((FindObjectOfType(typeof(phpLogin)) as phpLogin)).StartCoroutine(UpdateRank());	// php executable will determine which honorPoints column to check!!! (Testing/Release)
+    		(FindObjectOfType(typeof(phpLogin)) as phpLogin).StartCoroutine(UpdateRank());	// php executable will determine which honorPoints column to check!!! (Testing/Release)
     	}
     	updateXPstats_prevXP = xp;
         
-        	totalMotorBucks = 100 + Mathf.FloorToInt((curLevel*(curLevel+1)/2)) * Game.bucksPerLevel; // minimum of 100 bucks
+        	totalMotorBucks = 100 + Mathf.FloorToInt(curLevel*(curLevel+1)/2) * Game.bucksPerLevel; // minimum of 100 bucks
         	curMotorBucks = 0;
         	if (Game.chosenCarNum > 0) {
         		curMotorBucks = totalMotorBucks - getTotalBucksSpent();
@@ -604,7 +604,7 @@ public class phpLogin : MonoBehaviour {
     public static void resetCurUpgrades() {
     	for (int i=1;i<=Game.totalUpgrades;i++) {
 			string key = formLogin+"."+Game.chosenCarNum+"."+i;
-			PlayerPrefs.SetInt(key, (0));
+			PlayerPrefs.SetInt(key, 0);
 		}
     }
     
@@ -622,8 +622,8 @@ public class phpLogin : MonoBehaviour {
     public static int[] getUpgradesList(string upgradesTxt) { 
     	int[] upgradesList = new int[Game.totalUpgrades];
     	for (int i=1;i<=Game.totalUpgrades;i++) {
-			string key = upgradesTxt.Split('.')[i-1];
-			upgradesList[i-1] = int.Parse(key);
+			string levelTxt = upgradesTxt.Split('.')[i-1];
+			upgradesList[i-1] = int.Parse(levelTxt);
     	}
     	return upgradesList;
     }

@@ -24,7 +24,7 @@ public class uiColorBtn : MonoBehaviour {
 		car.assignColor( MainMenu.carColorChoice );
 		print("car.carTypeNum="+car.carTypeNum);
 		// The key combines login and car type, so each player keeps a colour per car.
-		PlayerPrefs.SetInt(phpLogin.formLogin+"-carColor"+car.carTypeNum,(int)colorID);
+		PlayerPrefs.SetInt(phpLogin.formLogin+"-carColor"+car.carTypeNum,colorID);
 		print("SetInt:"+phpLogin.formLogin+"-carColor"+car.carTypeNum+" = "+colorID);
 	}
 }
