@@ -56,7 +56,7 @@ public class SoccerCow : MonoBehaviour {
 			if(target == null) return;
 			targetTF = target.transform;
 		}
-		Quaternion lastRotation = tf.transform.rotation;
+		Quaternion lastRotation = tf.rotation;
 		
 		tf.LookAt(targetTF.position);
 		// Slerp clamps t to 1, so this turns fully toward the target every step.
