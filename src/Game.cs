@@ -464,7 +464,7 @@ public class Game : MonoBehaviour {
 		return null;
 	}
 
-	public void showChildren(GameObject obj, bool show){
+	public void showChildren(GameObject obj, bool visible){
 	}
 
 	public void StartBattle(){

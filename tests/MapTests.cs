@@ -102,7 +102,7 @@ namespace Tests
 			Assert.Equal(2, Object.FindObjectsOfType<ProjectileCow>().Length);
 		}
 
-		// Cars (issue 20): team tints and where a dead car revives.
+		// Cars: team tints and where a dead car revives.
 
 		[Fact]
 		public void ARedTeamCarIsTintedRed() { Isolated.Run(typeof(MapTests), nameof(redTint)); }

@@ -86,7 +86,7 @@ namespace Tests
 			return hack;
 		}
 
-		// Cars (issue 20) on the map entered online, with its two empty pickup cars.
+		// Cars on the map entered online, with its two empty pickup cars.
 		static Play online(out mgCar me)
 		{
 			var play = Play.Start(new Options { Scene = "Garage" }, "2 mouseup screen_Go");
